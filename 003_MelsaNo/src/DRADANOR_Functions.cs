@@ -1088,10 +1088,15 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
+                else
+                {
+                    // After a good exchange the answer holds the count, read like GetAxisState.
+                    retVal = BitConverter.ToInt32(tc.answer, 0);
+                }
                 if (tc.cmd != 0 && tc.cmd != 18)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
-                    // The value -10 separates a failure from a valid count of 0.
+                    // A wrong answer gives -10 rather than a count; a failed exchange returns its status.
                     return -10;
                 }
             }
