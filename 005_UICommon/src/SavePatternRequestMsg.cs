@@ -63,10 +63,10 @@ namespace UICommon
 
             double height = 0;
             double width = 0;
-            // The size is looked up under the image tag, so a missing element leaves height or
+            // The size is read from the elements Pack writes; a missing element leaves height or
             // width at 0.
-            GetMessageElement(UIXMLTags.IMAGE_TAG, UIXMLTags.HEIGHT_TAG, ref height);
-            GetMessageElement(UIXMLTags.IMAGE_TAG, UIXMLTags.WIDTH_TAG, ref width);
+            GetMessageElement(UIXMLTags.HEIGHT_TAG, ref height);
+            GetMessageElement(UIXMLTags.WIDTH_TAG, ref width);
             // Convert.ToInt32 rounds to the nearest integer, so 639.6 becomes 640.
             int iHeight = Convert.ToInt32(height);
             int iWidth = Convert.ToInt32(width);

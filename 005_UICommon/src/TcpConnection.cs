@@ -97,7 +97,7 @@ namespace UICommon
         /// <summary>
         /// Non-blocking open. In some situations, such as UI connecting but host is busy with an image and
         /// unable to talk to UI, the "Open" can cause UI to hang until the connection eventually times out.
-        /// This open has a 2 second wait limit instead of allowing the unlimited block.
+        /// This open waits at most timeOutMS instead of allowing the unlimited block.
         /// </summary>
         public bool TryOpen(int timeOutMS)
         {
@@ -111,9 +111,9 @@ namespace UICommon
 
                 IAsyncResult result = _client.BeginConnect(_hostAddress, _portNumber, null, null);
 
-                // The wait here is fixed at 2000 ms; Connected is checked afterwards whatever the
-                // wait returned.
-                result.AsyncWaitHandle.WaitOne(2000, true);
+                // Waits up to timeOutMS; Connected is checked afterwards whatever the wait
+                // returned.
+                result.AsyncWaitHandle.WaitOne(timeOutMS, true);
 
                 _connected = _client.Connected;
                 if (!_connected)
