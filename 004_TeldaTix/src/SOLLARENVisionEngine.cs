@@ -257,7 +257,7 @@ namespace TeldaTix
 
          if (_jobResult == SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_SUCCESS)
          {
-            rResults = _jobResultString;
+            rResults = _quickCalibrationResults;
          }
 
          return _jobResult;
@@ -869,8 +869,7 @@ namespace TeldaTix
             _jobResult = SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_FAILED;
          }
 
-         // Results are stored in _quickCalibrationResults, but RunQuickCameraCalibration returns
-         // _jobResultString to its caller.
+         // RunQuickCameraCalibration hands these results to its caller.
          _quickCalibrationResults = msg.Summary;
 
          _gotReply = true;
@@ -891,12 +890,11 @@ namespace TeldaTix
 
          string summary = msg.Summary;
          string jobName = msg.JobName;
-         string results = msg.Results.InnerXml;
          byte[] attach = attachmentData;
 
          // Rewrites invariant-format doubles into the current culture in place in msg.Results. For
-         // example, "1.5" becomes "1,5" under a comma-decimal culture. results was copied from
-         // InnerXml above, before this loop, so only msg.Results holds the rewritten text.
+         // example, "1.5" becomes "1,5" under a comma-decimal culture. results is copied from
+         // InnerXml after this loop, so it holds the rewritten text.
          if (GlobalizeResults)
          {
             foreach (XmlNode r in msg.Results)
@@ -914,6 +912,7 @@ namespace TeldaTix
             }
          }
 
+         string results = msg.Results.InnerXml;
          _jobResultString = results;
          // Success is decided by a substring match on the summary text, not by a status flag.
          if (summary.Contains("Success"))
@@ -1079,14 +1078,13 @@ namespace TeldaTix
          Log("Connected");
 
          Log("Registering for messages");
-         // Handlers are registered only after a successful Open. No handler is registered for the
-         // quick calibration reply, so HandleQuickCameraCalibrationReplyMsg is never attached
-         // here.
+         // Handlers are registered only after a successful Open.
          _networkIf.RegisterForMessage(UIMessageIDs.LOAD_JOB_REPLY_MSG_ID, HandleLoadJobReplyMsg);
          _networkIf.RegisterForMessage(UIMessageIDs.LOAD_GET_IMAGE_REPLY_MSG_ID, HandleLoadGetImageReplyMsg);
          _networkIf.RegisterForMessage(UIMessageIDs.RUN_JOB_REPLY_MSG_ID, HandleRunJobReplyMsg);
          _networkIf.RegisterForMessage(UIMessageIDs.JOB_LIST_REPLY_MSG_ID, HandleJobListReplyMsg);
          _networkIf.RegisterForMessage(UIMessageIDs.SYSTEM_STATUS_REPLY_MSG_ID, HandleEngineStatusReplyMsg);
+         _networkIf.RegisterForMessage(UIMessageIDs.QUICK_CAMERA_CAL_REPLY_MSG_ID, HandleQuickCameraCalibrationReplyMsg);
 
          return true;
       }

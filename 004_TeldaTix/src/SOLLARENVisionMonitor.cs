@@ -827,7 +827,7 @@ namespace TeldaTix
                     //Convert the double from radians to degrees.
                     double value = 0;
                     result.GetData(ref value);
-                    value = value * 57.2958;
+                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value * 57.2958);
                 }
 
                 if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_MMS
@@ -836,7 +836,7 @@ namespace TeldaTix
                     //Convert the double from workspace to mm.
                     double value = 0;
                     result.GetData(ref value);
-                    value = value / (double)_calibrationFactor;
+                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value / (double)_calibrationFactor);
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -844,7 +844,7 @@ namespace TeldaTix
                     //Convert the double from workspace to inches.
                     double value = 0;
                     result.GetData(ref value);
-                    value = value / (double)_calibrationFactor * 25.4;
+                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value / (double)_calibrationFactor / 25.4);
                 }
             }
             else if (result.DataType == DataTypeEnum.eLine)
@@ -873,7 +873,7 @@ namespace TeldaTix
                     UICommon.Line val = new UICommon.Line();
                     result.GetData(ref val);
                     val.Radius = val.Radius / (double)_calibrationFactor;
-                    val.Radius = val.Radius * 25.4;
+                    val.Radius = val.Radius / 25.4;
                 }
             }
             else if (result.DataType == DataTypeEnum.eCircle)
@@ -895,11 +895,11 @@ namespace TeldaTix
                     UICommon.Circle val = new UICommon.Circle();
                     result.GetData(ref val);
                     val.Center.X = val.Center.X / (double)_calibrationFactor;
-                    val.Center.X = val.Center.X * 25.4;
+                    val.Center.X = val.Center.X / 25.4;
                     val.Center.Y = val.Center.Y / (double)_calibrationFactor;
-                    val.Center.Y = val.Center.Y * 25.4;
+                    val.Center.Y = val.Center.Y / 25.4;
                     val.Radius = val.Radius / (double)_calibrationFactor;
-                    val.Radius = val.Radius * 25.4;
+                    val.Radius = val.Radius / 25.4;
                 }
             }
             else if (result.DataType == DataTypeEnum.eCross)
@@ -930,9 +930,9 @@ namespace TeldaTix
                     UICommon.Cross val = new UICommon.Cross();
                     result.GetData(ref val);
                     val.Center.X = val.Center.X / (double)_calibrationFactor;
-                    val.Center.X = val.Center.X * 25.4;
+                    val.Center.X = val.Center.X / 25.4;
                     val.Center.Y = val.Center.Y / (double)_calibrationFactor;
-                    val.Center.Y = val.Center.Y * 25.4;
+                    val.Center.Y = val.Center.Y / 25.4;
                 }
             }
             else if (result.DataType == DataTypeEnum.eImage
@@ -944,18 +944,19 @@ namespace TeldaTix
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
                 {
                     //Convert the point from workspace to mm.
-                    double value = 0;
+                    UICommon.Point2D value = new UICommon.Point2D();
                     result.GetData(ref value);
-                    value = value / (double)_calibrationFactor;
+                    value.X = value.X / (double)_calibrationFactor;
+                    value.Y = value.Y / (double)_calibrationFactor;
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
                 {
                     //Convert the point from workspace to inches.
-                    double value = 0;
+                    UICommon.Point2D value = new UICommon.Point2D();
                     result.GetData(ref value);
-                    value = value / (double)_calibrationFactor;
-                    value = value * 25.4;
+                    value.X = value.X / (double)_calibrationFactor / 25.4;
+                    value.Y = value.Y / (double)_calibrationFactor / 25.4;
                 }
             }
             else if (result.DataType == DataTypeEnum.eRect
@@ -988,9 +989,9 @@ namespace TeldaTix
                     UICommon.PRS val = new UICommon.PRS();
                     result.GetData(ref val);
                     val.Offset.X = val.Offset.X / (double)_calibrationFactor;
-                    val.Offset.X = val.Offset.X * 25.4;
+                    val.Offset.X = val.Offset.X / 25.4;
                     val.Offset.Y = val.Offset.Y / (double)_calibrationFactor;
-                    val.Offset.Y = val.Offset.Y * 25.4;
+                    val.Offset.Y = val.Offset.Y / 25.4;
                 }
             }
             else if (result.DataType == DataTypeEnum.eORS)
@@ -1021,8 +1022,8 @@ namespace TeldaTix
                     result.GetData(ref val);
                     val.Offset.X = val.Offset.X / (double)_calibrationFactor;
                     val.Offset.Y = val.Offset.Y / (double)_calibrationFactor;
-                    val.Offset.X = val.Offset.X * 25.4;
-                    val.Offset.Y = val.Offset.Y * 25.4;
+                    val.Offset.X = val.Offset.X / 25.4;
+                    val.Offset.Y = val.Offset.Y / 25.4;
                 }
             }
             return result;
