@@ -1506,19 +1506,8 @@ namespace MelsaNo
                 {
                     return 0;
                 }
-                // This calls SendCommand directly rather than SendAndReceive. The static mutex is
-                // not taken, and only the first queued answer is examined.
-                rv = this.SendCommand(block, m_timeout);
-                if ((th != null) && (th.cmdAnswer.Count > 0))
-                {
-                    // if at least one answer is present take the first one
-                    tc = th.cmdAnswer.Dequeue();
-                }
-                else
-                {
-                    tc= new SLAnswer();
-                    tc.cmd = 0;
-                }
+                // SendAndReceive takes the shared mutex and keeps only the newest answer.
+                rv = this.SendAndReceive(out tc, block);
 
                 // The answer must both be acknowledged and echo command 23. Otherwise 0 is
                 // returned without any transmission error bit being set.
@@ -1556,18 +1545,8 @@ namespace MelsaNo
                 {
                     return 0;
                 }
-                // This uses the same direct path as ReleaseRTC, without the mutex, taking the
-                // first queued answer.
-                rv = this.SendCommand(block, m_timeout);
-                if ((th != null) && (th.cmdAnswer.Count > 0))
-                {
-                    tc = th.cmdAnswer.Dequeue();
-                }
-                else
-                {
-                    tc = new SLAnswer();
-                    tc.cmd = 0;
-                }
+                // The same path as ReleaseRTC: SendAndReceive, which keeps the newest answer.
+                rv = this.SendAndReceive(out tc, block);
 
                 // This requires both the acknowledgment and an echo of command 24.
                 if ((rv != 1) || (tc.cmd != cmd))

@@ -239,11 +239,12 @@ namespace Robotics.Tests.MelsaNo
             Connect(job: "j");
             Assert.Equal(1, remote.ReleaseRTC());
             Assert.Equal(0, remote.StartMarking());
-            Assert.Equal(0x40000u, remote.GetState() & 0x40000);
             Assert.Equal(1, remote.AcquireRTC());
             Assert.Equal(1, remote.StartMarking());
             Assert.Equal(1, remote.SelectRTCCard(2, 1234));
             Assert.Equal(0, remote.SelectRTCCard(1, 1234));
+            Assert.Equal(1, remote.ReleaseRTC());
+            Assert.Equal(0x40000u, remote.GetState() & 0x40000);
         }
 
         [Fact]
