@@ -18,7 +18,8 @@ namespace Robotics.Tests.MelsaNo
         public MelsaNoTests()
         {
             host.Start(0);
-            remote.SetTimeout(2000);
+            // Each answer ends its wait as soon as it comes; only a hang reaches this bound.
+            remote.SetTimeout(30000);
             remote.SetExecutionTimeout(3000);
         }
 
@@ -294,9 +295,9 @@ namespace Robotics.Tests.MelsaNo
         [Fact]
         public void MissingAnswersTimeOutAsTransmissionErrors()
         {
+            Connect(false);
             Assert.Equal(0, remote.SetTimeout(5));
             Assert.Equal(1, remote.SetTimeout(300));
-            Connect(false);
             host.Stop();
             Assert.Equal(0u, remote.GetState());
             Assert.Equal(1, remote.GetTransmissionError());

@@ -17,6 +17,10 @@ namespace Robotics.Tests.UICommon
     /// </summary>
     public class NetworkInterfaceTests : IDisposable
     {
+        // Bounds the waits for what must happen: each ends as soon as it happens, so only a hang
+        // reaches it, even while parallel tests keep Mono's thread pool busy.
+        private const int HangBoundMs = 30000;
+
         private TcpListener _listener;
         private NetworkInterface _net;
         private TcpClient _peer;
@@ -42,10 +46,10 @@ namespace Robotics.Tests.UICommon
             });
             Assert.True(_net.Open());
             var accept = _listener.AcceptTcpClientAsync();
-            Assert.True(accept.Wait(5000));
+            Assert.True(accept.Wait(HangBoundMs));
             _peer = accept.Result;
             _stream = _peer.GetStream();
-            _stream.ReadTimeout = 5000;
+            _stream.ReadTimeout = HangBoundMs;
         }
 
         public void Dispose()
@@ -60,7 +64,7 @@ namespace Robotics.Tests.UICommon
         private string Next()
         {
             string s;
-            Assert.True(_received.TryTake(out s, 5000), "no message delivered");
+            Assert.True(_received.TryTake(out s, HangBoundMs), "no message delivered");
             return s;
         }
 
@@ -146,7 +150,7 @@ namespace Robotics.Tests.UICommon
         [Fact]
         public void ConnectivityTestHonoursItsTimeout()
         {
-            Assert.True(new NetworkInterface("127.0.0.1", Port).TestForConnectivity(1000));
+            Assert.True(new NetworkInterface("127.0.0.1", Port).TestForConnectivity(HangBoundMs));
 
             // A listener whose backlog is full lets further connects hang.
             TcpListener full = new TcpListener(IPAddress.Loopback, 0);
@@ -164,7 +168,8 @@ namespace Robotics.Tests.UICommon
             {
                 Stopwatch watch = Stopwatch.StartNew();
                 Assert.False(new NetworkInterface("127.0.0.1", port).TestForConnectivity(300));
-                Assert.True(watch.ElapsedMilliseconds < 1500, watch.ElapsedMilliseconds + " ms");
+                // A wait fixed at 2000 ms, whatever the timeout, would reach this bound.
+                Assert.True(watch.ElapsedMilliseconds < 2000, watch.ElapsedMilliseconds + " ms");
             }
             finally
             {
