@@ -18,8 +18,7 @@ namespace Robotics.Tests.MelsaNo
         public MelsaNoTests()
         {
             host.Start(0);
-            // Each answer ends its wait as soon as it comes; only a hang reaches this bound.
-            remote.SetTimeout(30000);
+            remote.SetTimeout(Waits.HangBoundMs);
             remote.SetExecutionTimeout(3000);
         }
 

@@ -24,10 +24,6 @@ namespace Robotics.Tests.TeldaTix
     /// </summary>
     public sealed class StandInEngineFixture : IDisposable
     {
-        // Bounds the waits for replies and events: each ends as soon as they come, so only a hang
-        // reaches it, even while parallel tests keep Mono's thread pool busy.
-        public const int HangBoundMs = 30000;
-
         public readonly StandInEngine StandIn = new StandInEngine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "jobs"), 0, 0, 100);
 
         public StandInEngineFixture()
@@ -36,7 +32,7 @@ namespace Robotics.Tests.TeldaTix
             Engine.HostAddress = Monitor.HostAddress = "127.0.0.1";
             Engine.PortNumber = StandIn.EnginePort;
             Monitor.PortNumber = StandIn.MonitorPort;
-            Engine.TimeOutPeriod = Monitor.TimeOutPeriod = HangBoundMs;
+            Engine.TimeOutPeriod = Monitor.TimeOutPeriod = Waits.HangBoundMs;
             Assert.True(Engine.StartEngine());
             Assert.True(Monitor.ConnectToEngine());
         }
@@ -75,7 +71,7 @@ namespace Robotics.Tests.TeldaTix
             Engine.ConnectionToEngineWasLostEvent = null;
             Engine.DistanceUnits = Monitor.DistanceUnits = SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE;
             Monitor.NotifyEvent = null;
-            Monitor.TimeOutPeriod = StandInEngineFixture.HangBoundMs;
+            Monitor.TimeOutPeriod = Waits.HangBoundMs;
         }
 
         // A connection's BackgroundWorker counts as an open operation of xunit's test context,
@@ -87,7 +83,7 @@ namespace Robotics.Tests.TeldaTix
 
         static void WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < StandInEngineFixture.HangBoundMs / 50 && !condition(); i++)
+            for (int i = 0; i < Waits.HangBoundMs / 50 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
@@ -194,7 +190,7 @@ namespace Robotics.Tests.TeldaTix
         {
             string summary = "", missing = "unchanged";
             Task<R> run = Task.Run(() => Engine.RunQuickCameraCalibration("CameraCal", ref summary));
-            Assert.True(run.Wait(StandInEngineFixture.HangBoundMs));
+            Assert.True(run.Wait(Waits.HangBoundMs));
             Assert.Equal(R.SOLLAREN_VISION_SUCCESS, run.Result);
             Assert.Equal("Calibrated with CameraCal: 2 image(s) centred at (0, 0), 100 bits per mm", summary);
             Assert.Equal(R.SOLLAREN_VISION_FAILED, Engine.RunQuickCameraCalibration("Missing", ref missing));

@@ -17,10 +17,6 @@ namespace Robotics.Tests.UICommon
     /// </summary>
     public class NetworkInterfaceTests : IDisposable
     {
-        // Bounds the waits for what must happen: each ends as soon as it happens, so only a hang
-        // reaches it, even while parallel tests keep Mono's thread pool busy.
-        private const int HangBoundMs = 30000;
-
         private TcpListener _listener;
         private NetworkInterface _net;
         private TcpClient _peer;
@@ -46,10 +42,10 @@ namespace Robotics.Tests.UICommon
             });
             Assert.True(_net.Open());
             var accept = _listener.AcceptTcpClientAsync();
-            Assert.True(accept.Wait(HangBoundMs));
+            Assert.True(accept.Wait(Waits.HangBoundMs));
             _peer = accept.Result;
             _stream = _peer.GetStream();
-            _stream.ReadTimeout = HangBoundMs;
+            _stream.ReadTimeout = Waits.HangBoundMs;
         }
 
         public void Dispose()
@@ -64,7 +60,7 @@ namespace Robotics.Tests.UICommon
         private string Next()
         {
             string s;
-            Assert.True(_received.TryTake(out s, HangBoundMs), "no message delivered");
+            Assert.True(_received.TryTake(out s, Waits.HangBoundMs), "no message delivered");
             return s;
         }
 
@@ -150,7 +146,7 @@ namespace Robotics.Tests.UICommon
         [Fact]
         public void ConnectivityTestHonoursItsTimeout()
         {
-            Assert.True(new NetworkInterface("127.0.0.1", Port).TestForConnectivity(HangBoundMs));
+            Assert.True(new NetworkInterface("127.0.0.1", Port).TestForConnectivity(Waits.HangBoundMs));
 
             // A listener whose backlog is full lets further connects hang.
             TcpListener full = new TcpListener(IPAddress.Loopback, 0);
