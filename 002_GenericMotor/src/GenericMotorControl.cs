@@ -64,9 +64,8 @@ namespace GenericMotor
         }
                
         /// <summary>
-        /// SelectedRefRun throws if GetReferenceRunTypes has not run yet. The empty catch then
-        /// swallows it, so speed, acceleration and offset stay unset and m_Speed keeps its old
-        /// value.
+        /// Fills the reference run types first if GetReferenceRunTypes has not run yet, since
+        /// SelectedRefRun is checked against them.
         /// </summary>
         public void SetConfiguration(int UID, string ComInterface, double cal,int refType, double speed, double refSpeed, double acc, double refOffset)
         {
@@ -74,7 +73,10 @@ namespace GenericMotor
             {
                 m_Config.COMInterface = ComInterface;
                 m_Config.Calibration = cal;
-                // Must run after ReferenceRunTypes is filled, or the steps below are skipped.
+                if (m_Config.ReferenceRunTypes == null)
+                {
+                    GetReferenceRunTypes(UID);
+                }
                 m_Config.SelectedRefRun = refType;
 
                 m_Config.Speed = speed;

@@ -39,16 +39,16 @@ namespace Robotics.Tests.GenericMotor
         }
 
         [Fact]
-        public void ConfigurationOnlySticksAfterTheReferenceRunTypesAreKnown()
+        public void ConfigurationSticksBeforeTheReferenceRunTypesAreAskedAndForAnUnknownType()
         {
             motor.SetConfiguration(Uid, "COM1", 1.0, 0, 10.0, 5.0, 2.0, 7.5);
             motor.DoReferenceRun(Uid, 0);
-            Assert.Equal(0.0, motor.GetPosition(Uid));
+            Assert.Equal(7.5, motor.GetPosition(Uid));
 
             Assert.Equal(new[] { "Actual Position" }, motor.GetReferenceRunTypes(Uid));
-            motor.SetConfiguration(Uid, "COM1", 1.0, 42, 10.0, 5.0, 2.0, 7.5);
+            motor.SetConfiguration(Uid, "COM1", 1.0, 42, 10.0, 5.0, 2.0, 2.5);
             motor.DoReferenceRun(Uid, 42);
-            Assert.Equal(7.5, motor.GetPosition(Uid));
+            Assert.Equal(2.5, motor.GetPosition(Uid));
         }
     }
 }
