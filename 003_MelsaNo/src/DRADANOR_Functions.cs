@@ -43,8 +43,8 @@ namespace MelsaNo
         private bool once;
         /// <summary>
         /// This is a cached copy of the remote-mode bit, refreshed by GetState and
-        /// SwitchRemoteMode. Almost every command is refused locally with 0 while it is false,
-        /// without contacting the device.
+        /// SwitchRemoteMode and cleared by CloseConnection. Almost every command is refused
+        /// locally with 0 while it is false, without contacting the device.
         /// </summary>
         private bool rmOn;
         /// <summary>
@@ -188,14 +188,15 @@ namespace MelsaNo
 			// The sentinel must be reset before enqueuing. Otherwise an answer to an earlier
 			// command could be taken as the answer to this one.
 			retVal = -1;
-            th.sendbuf.Enqueue(block);
+            lock (th.sendbuf)
+                th.sendbuf.Enqueue(block);
             while ((retVal == -1) && (timeout-- > 0))
             {
                 Thread.Sleep(m_wait_time);
             }
-            // A spent budget leaves timeout at 0 or below. In that case the NoCommunication bit is
-            // set and 0 is returned, whatever retVal holds.
-            if (timeout <= 0)
+            // Only a sentinel still in place means no answer came. Then the NoCommunication bit is
+            // set and 0 is returned. An answer that arrived during the final poll is returned.
+            if (retVal == -1)
             {
                 m_transmission_error |= TransmissionErrorNoCommunication;
                 return 0;
@@ -324,6 +325,7 @@ namespace MelsaNo
             // after a later OpenConnection.
             th.recEvent -= new ReceiveEvent(this.GetAnswer);
             once = false;
+            rmOn = false;
             return rv;
         }
 
@@ -391,6 +393,7 @@ namespace MelsaNo
             // are discarded by draining the whole queue.
             if ((rv == 1) && (th != null) && (th.cmdAnswer.Count > 0))
             {
+                lock (th.cmdAnswer)
                 do
                 {
                     ca = th.cmdAnswer.Dequeue();
@@ -634,9 +637,9 @@ namespace MelsaNo
 						(timeout > 0));
 				LastTelegram = old;
 
-				// The checks are made in this order: a spent budget first, then Error (even if
-				// Ready is also set), then a missing Ready.
-				if (timeout <= 0)
+				// The checks are made in this order: a budget spent with neither bit set first,
+				// then Error (even if Ready is also set), then a missing Ready.
+				if ((state & (StateReady | StateError)) == 0)
 				{
 					m_transmission_error |= TransmissionErrorNoCommunication;
 					retVal = 0;
@@ -1462,9 +1465,9 @@ namespace MelsaNo
                         (timeout > 0));
                 LastTelegram = old;
 
-                // When the budget is spent, NoCommunication is flagged, but the result is still
-                // derived from the last state.
-                if (timeout <= 0)
+                // When the budget is spent with a busy bit still set, NoCommunication is flagged,
+                // but the result is still derived from the last state.
+                if ((state & StateAutomaticModeBusy) > 0)
                 {
                     m_transmission_error |= TransmissionErrorNoCommunication;
                 }
@@ -1863,9 +1866,12 @@ namespace MelsaNo
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
 				}
+				if (retVal != 1)
+				{
+					return 0;
+				}
 
-				// The state polling starts even if the acknowledgment failed, as long as the
-				// answer was not a wrong message.
+				// The state polling starts only after the import was acknowledged.
 				byte[] old = LastTelegram;
 
 				// wait for execution ready and save last telegramm
@@ -1882,7 +1888,7 @@ namespace MelsaNo
 						(timeout > 0));
 				LastTelegram = old;
 
-				if (timeout <= 0)
+				if ((state & (StateReady | StateError)) == 0)
 				{
 					m_transmission_error |= TransmissionErrorNoCommunication;
 					retVal = 0;
@@ -3021,7 +3027,7 @@ namespace MelsaNo
 							((state & StateError) == 0) &&
 							(timeout > 0));
 					LastTelegram = old;
-					if (timeout <= 0)
+					if ((state & (StateReady | StateError)) == 0)
 					{
 						m_transmission_error |= TransmissionErrorNoCommunication;
 						retVal = 0;

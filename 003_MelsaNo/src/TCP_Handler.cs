@@ -134,7 +134,8 @@ namespace MelsaNo
 				{
 					try
 					{
-						dbuffer = sendbuf.Dequeue();
+						lock (sendbuf)
+							dbuffer = sendbuf.Dequeue();
 						if (dbuffer != null)
 						{
 							// This is set before the write, so at most one command is ever waiting
@@ -203,9 +204,11 @@ namespace MelsaNo
                         ans = new SLAnswer();
                         ans.answer = dbuffer;
                         ans.cmd = cmd;
-						cmdAnswer.Enqueue(ans);
+						lock (cmdAnswer)
+							cmdAnswer.Enqueue(ans);
 						WaitForAnswer = false;
-						recEvent(sendstatus);							
+						if (recEvent != null)
+							recEvent(sendstatus);							
 					}
 					else if (ret == -1)
 					{

@@ -181,7 +181,7 @@ namespace MelsaNo
                 {
                     case RM_CONNECTION_REQUEST:         // (password)
                         string password = (string)args[0];
-                        int proto = Convert.ToInt32(args[0]);
+                        int.TryParse(password, out int proto);
                         // The layout is 4 length bytes + 4 command bytes + 2 bytes per char + 2
                         // NUL bytes + 1 checksum byte. For a 3-char password, len = 6 + 11 = 17.
                         len = 2 * password.Length + 2 + 8 + 1;                  // UTF-16 coded string + termination byte 0, int 4 byte and crc
@@ -505,9 +505,9 @@ namespace MelsaNo
                     case RM_IMPORT_VECTOR_GRAPHIC:      // (filename, 4 doubles [, layer], int-arg)
                         string graphic_file = Convert.ToString(args[0]);
                         string graphic_layer;
-                        // The layer name is optional only by position. args[6] is still read
-                        // below, so seven arguments are needed whenever a layer is passed.
-                        if (args.Length > 5)
+                        // The layer name is optional: with six arguments args[5] is the int, and the
+                        // int is always read from the last argument below.
+                        if (args.Length > 6)
                             graphic_layer = Convert.ToString(args[5]);
                         else
                             graphic_layer = "";
@@ -539,7 +539,7 @@ namespace MelsaNo
                         buf[2 * graphic_layer.Length] = 0;
                         buf[2 * graphic_layer.Length + 1] = 0;
                         Array.Copy(buf, 0, result, 2 * graphic_file.Length + 42, 2 * graphic_layer.Length + 2);
-                        buf = BitConverter.GetBytes(Convert.ToInt32(args[6]));
+                        buf = BitConverter.GetBytes(Convert.ToInt32(args[args.Length - 1]));
                         // The int follows the layer terminator at 2f + 2l + 44. The checksum at 2f
                         // + 2l + 48 is the last byte.
                         Array.Copy(buf, 0, result, 2 * (graphic_file.Length + graphic_layer.Length) + 44, 4);

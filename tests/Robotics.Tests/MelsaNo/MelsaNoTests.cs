@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Threading;
 using MelsaNo;
 using RemoteControlHost;
 using Xunit;
@@ -317,6 +319,46 @@ namespace Robotics.Tests.MelsaNo
             Assert.Equal(1, remote.SwitchRemoteMode(true));
             Assert.Equal(1, remote.OpenJob("j", false));
             Assert.StartsWith("0x02 0x0c 0x00 0x00 0x00 0x07 0x00 0x00 0x00 0x6a 0x00 ", remote.GetByteStream());
+        }
+
+        [Fact]
+        public void ReadyInTheLastStateRoundCounts()
+        {
+            remote.SetExecutionTimeout(30);
+            Connect(job: "j");
+            Assert.Equal(0, remote.GetTransmissionError());
+        }
+
+        [Fact]
+        public void RefusedImportDoesNotWaitForTheState()
+        {
+            StringWriter log = new StringWriter();
+            TextWriter writer = TextWriter.Synchronized(log);
+            host.Log = writer;
+            Connect(job: "j");
+            Assert.Equal(0, remote.ImportVectorGraphic(Path.Combine(host.JobFolder, "missing.dxf"), 0, 0, 10, 20, "X", 0));
+            Assert.Equal(1, remote.SwitchLaser(true));
+            string text;
+            lock (writer)
+                text = log.ToString();
+            Assert.DoesNotContain("\n4 [", text.Substring(text.IndexOf("\n32 [")));
+        }
+
+        [Fact]
+        public void HandlerAnswersWithoutASubscriber()
+        {
+            TCP_Handler handler = new TCP_Handler { Port = host.Port, adr = IPAddress.Loopback };
+            Assert.True(handler.InitTCPHandler());
+            for (int i = 0; i < 2; i++)
+            {
+                byte[] block = TelegramBuilder.MakeCommand(4);
+                int len = block.Length;
+                lock (handler.sendbuf)
+                    handler.sendbuf.Enqueue(TelegramBuilder.AddFrame(block, ref len));
+            }
+            Assert.True(SpinWait.SpinUntil(() => handler.cmdAnswer.Count == 2, Waits.HangBoundMs));
+            Assert.True(handler.m_connected);
+            handler.m_go = false;
         }
     }
 }

@@ -38,6 +38,21 @@ namespace Robotics.Tests.MelsaNo
             Assert.Equal(-1, TelegramBuilder.CheckTelegram(new byte[] { 3, 2 }, out rest));
         }
 
+        [Fact]
+        public void ConnectionRequestTakesAnAlphabeticPassword()
+        {
+            byte[] t = TelegramBuilder.MakeCommand(1, "ab");
+            Assert.Equal(new byte[] { 10, 0, 0, 0, 1, 0, 0, 0, (byte)'a', 0, (byte)'b', 0, 0, 0 }, t.Take(14).ToArray());
+        }
+
+        [Fact]
+        public void VectorGraphicWithoutLayerEndsWithTheInt()
+        {
+            byte[] t = TelegramBuilder.MakeCommand(32, "a", 1.0, 2.0, 3.0, 4.0, 7);
+            Assert.Equal(51, t.Length);
+            Assert.Equal(7, BitConverter.ToInt32(t, 46));
+        }
+
         [Theory]
         [InlineData(10, -1, -2)]   // truncated: no ETX
         [InlineData(5, -1, -3)]    // fewer than 8 body bytes
