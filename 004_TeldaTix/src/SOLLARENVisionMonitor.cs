@@ -561,11 +561,13 @@ namespace TeldaTix
 
 			Log("Creating Network Interface");
 
+			DisconnectFromEngine();
 			_networkIf = new NetworkInterface(_hostAddress, _portNumber);
 			_networkIf.ConnectionWasLost += SOLLARENVisionMonitor.ConnectionWasLost;
 			Log("Network Interface Created");
 
 			_engineConnected = false;
+			_droppedconnection = false;
 
 			if (!ConnectToInterface(TimeOutPeriod))
 			{
@@ -579,6 +581,7 @@ namespace TeldaTix
 			using (new TimeOutWrapper("RequestHardwareConfiguration", TimeOutPeriod))
 			{
 				_waitingForData = true;
+				_requestResult = false;
 				_networkIf.Send(configMsg);						// Asynchronous send
 				WaitForReply();
 			}
@@ -690,15 +693,17 @@ namespace TeldaTix
             using (new TimeOutWrapper("RequestVisionTaskList", TimeOutPeriod))
             {
                 _waitingForData = true;
+                _requestResult = false;
                 _networkIf.Send(request);						// Asynchronous send
                 WaitForReply();
             }
             if (_requestResult)
             {
-                rList = _jobList;
+                rList = new List<string>(_jobList);
+                return SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_SUCCESS;
             }
 
-            return SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_SUCCESS;
+            return SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_FAILED;
         }
         /// <summary>
         /// SOLLARENVisionMonitor.RequestVisionTaskTapList is used to get the list of tap names and 
@@ -728,15 +733,17 @@ namespace TeldaTix
             using (new TimeOutWrapper("RequestVisionTaskTapList", TimeOutPeriod))
             {
                 _waitingForData = true;
+                _requestResult = false;
                 _networkIf.Send(request);						// Asynchronous send
                 WaitForReply();
             }
             if (_requestResult)
             {
-                rList = _dataSourceList;
+                rList = new List<UICommon.Pair<string, DataTypeEnum>>(_dataSourceList);
+                return SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_SUCCESS;
             }
 
-            return SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_SUCCESS;
+            return SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_FAILED;
         }
         /// <summary>
         /// Given a timeout period, ConnectToInterface will periodically keep trying to connect to the
@@ -748,6 +755,7 @@ namespace TeldaTix
         private static bool ConnectToInterface(int timeout)
         {
             TimeOutManager.Start();
+            TimeOutManager.TimedOutEvent -= SOLLARENVisionMonitor.OperationTimedOutEvent;
             TimeOutManager.TimedOutEvent += SOLLARENVisionMonitor.OperationTimedOutEvent;
 
             Log("Connecting to Network Interface: " + timeout);

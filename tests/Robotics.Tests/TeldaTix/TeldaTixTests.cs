@@ -235,6 +235,44 @@ namespace Robotics.Tests.TeldaTix
                          string.Join(" ", taps.Select(t => t.First + ":" + t.Second)));
         }
 
+        [Fact]
+        public void MonitorTapListsAreTheCallersOwnAndAFailedRequestFails()
+        {
+            List<Pair<string, DataTypeEnum>> fiducials = null, calibration = null;
+            Assert.Equal(R.SOLLAREN_VISION_SUCCESS, Monitor.RequestVisionTaskTapList("Fiducials", ref fiducials));
+            Assert.Equal(R.SOLLAREN_VISION_SUCCESS, Monitor.RequestVisionTaskTapList("CameraCal", ref calibration));
+            Assert.Equal(R.SOLLAREN_VISION_FAILED, Monitor.RequestVisionTaskTapList("Missing", ref calibration));
+            Assert.Equal(9, fiducials.Count);
+            Assert.Equal(new[] { "Dot_0", "Dot_1" }, calibration.Select(t => t.First));
+        }
+
+        [Fact]
+        public void MonitorTaskListFailsOnADropAndTheReconnectReadsTheNewConfiguration()
+        {
+            WithoutTestContext();
+            // A stand-in without its jobs folder closes the connection on a task list request.
+            StandInEngine broken = new StandInEngine(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), 0, 0, 200);
+            List<string> jobs = null;
+            broken.Start();
+            try
+            {
+                Monitor.DisconnectFromEngine();
+                Monitor.PortNumber = broken.MonitorPort;
+                Assert.True(Monitor.ConnectToEngine());
+                Assert.Equal(R.SOLLAREN_VISION_FAILED, Monitor.RequestVisionTaskList(ref jobs));
+                Assert.Null(jobs);
+            }
+            finally
+            {
+                broken.Stop();
+                Monitor.PortNumber = _fixture.StandIn.MonitorPort;
+            }
+            Assert.True(Monitor.ConnectToEngine());
+            int iteration = RunAndWaitForNotify();
+            Monitor.DistanceUnits = SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_MMS;
+            Assert.Equal(0.625, Tap<double>("Gap", iteration, DataTypeEnum.eDbl), 6);
+        }
+
         // Runs Fiducials through the client and returns the iteration the monitor was notified of
         // for every tap.
         static int RunAndWaitForNotify()
