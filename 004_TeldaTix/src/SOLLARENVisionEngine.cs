@@ -134,13 +134,13 @@ namespace TeldaTix
          msg.DistanceUnits = (int)DistanceUnits;
          msg.AngleUnits = (int)AngleUnits;
 
-         // The offsets are written through Convert.ToString with the current culture. On
-         // comma-decimal systems, for example, 1.5 is sent as "1,5".
+         // The offsets are written in the invariant culture that the engine reads, for example 1.5
+         // as "1.5" on comma-decimal systems too.
          XmlElement e = msg.Modifications.OwnerDocument.CreateElement("Offset");
-         e.SetAttribute("OffsetX", System.Convert.ToString(offsetX));
-         e.SetAttribute("OffsetY", System.Convert.ToString(offsetY));
-         e.SetAttribute("SolnOffsetX", System.Convert.ToString(solnOffsetX));
-         e.SetAttribute("SolnOffsetY", System.Convert.ToString(solnOffsetY));
+         e.SetAttribute("OffsetX", System.Convert.ToString(offsetX, CultureInfo.InvariantCulture));
+         e.SetAttribute("OffsetY", System.Convert.ToString(offsetY, CultureInfo.InvariantCulture));
+         e.SetAttribute("SolnOffsetX", System.Convert.ToString(solnOffsetX, CultureInfo.InvariantCulture));
+         e.SetAttribute("SolnOffsetY", System.Convert.ToString(solnOffsetY, CultureInfo.InvariantCulture));
          msg.Modifications.AppendChild(e);
 
          using (var twObj = new TimeOutWrapper("RunVisionTask(Offset): " + jobName, TimeOutPeriod))
@@ -183,8 +183,8 @@ namespace TeldaTix
          foreach (ImageLocation loc in mods)
          {
             var elem = msg.Modifications.OwnerDocument.CreateElement("Adjustment");
-            elem.SetAttribute("X", System.Convert.ToString(loc.X));
-            elem.SetAttribute("Y", System.Convert.ToString(loc.Y));
+            elem.SetAttribute("X", System.Convert.ToString(loc.X, CultureInfo.InvariantCulture));
+            elem.SetAttribute("Y", System.Convert.ToString(loc.Y, CultureInfo.InvariantCulture));
             elem.SetAttribute("IO", System.Convert.ToString(loc.IO));
             msg.Modifications.AppendChild(elem);
          }
@@ -292,7 +292,7 @@ namespace TeldaTix
 
          if (_jobResult == SOLLAREN_VISION_TASK_RESULTS.SOLLAREN_VISION_SUCCESS)
          {
-            rList = _jobList;
+            rList = new List<string>(_jobList);
          }
 
          return _jobResult;
@@ -362,7 +362,8 @@ namespace TeldaTix
          Log ("ConnectToEngine");
          Log ("Creating Network Interface: " +  _hostAddress + " (" + _portNumber + ") " + timeoutMs + "ms");
          // A new interface is created on every call, including each retry inside StartEngine. The
-         // previous instance is neither closed nor unregistered here.
+         // previous instance is unregistered and closed first.
+         DisconnectFromEngine();
          _networkIf = new NetworkInterface (_hostAddress, _portNumber);
 
          // Register for disconnection events
@@ -450,8 +451,9 @@ namespace TeldaTix
 
          // Start our monitoring
          TimeOutManager.Start();
-         // StartEngine adds this handler again on every call that gets past the connected check.
-         // After several starts, one timeout runs OperationTimedOutEvent several times.
+         // The handler is removed before it is added, so it stays added once however often
+         // StartEngine is called.
+         TimeOutManager.TimedOutEvent -= new TimeOutManager.SOLLAREN_TIMEOUT_EVENT(OperationTimedOutEvent);
          TimeOutManager.TimedOutEvent += new TimeOutManager.SOLLAREN_TIMEOUT_EVENT(OperationTimedOutEvent);
 
          bool isLocal = false;
@@ -508,10 +510,10 @@ namespace TeldaTix
                // Optional cmd-line argument
                if (configFile.Length != 0)
                {
-                  // configFile is added without quotes, so a path with spaces reaches the engine
-                  // split into several arguments. The static _engineProcess keeps Arguments from
-                  // an earlier start when configFile is empty.
-                  _engineProcess.StartInfo.Arguments = "--configfile " + configFile;
+                  // configFile is quoted, so a path with spaces reaches the engine as one argument.
+                  // The static _engineProcess keeps Arguments from an earlier start when configFile
+                  // is empty.
+                  _engineProcess.StartInfo.Arguments = "--configfile \"" + configFile + "\"";
                }
 
                if (StartMinimized)
@@ -620,10 +622,10 @@ namespace TeldaTix
 
          //Add Mod Node <Bounding MinX="0.7" MinY="0" MaxX="1.389" MaxY="0.292"/>
          XmlElement e = msg.Modifications.OwnerDocument.CreateElement("Bounding");
-         e.SetAttribute("MinX", System.Convert.ToString(minX));
-         e.SetAttribute("MinY", System.Convert.ToString(minY));
-         e.SetAttribute("MaxX", System.Convert.ToString(maxX));
-         e.SetAttribute("MaxY", System.Convert.ToString(maxY));
+         e.SetAttribute("MinX", System.Convert.ToString(minX, CultureInfo.InvariantCulture));
+         e.SetAttribute("MinY", System.Convert.ToString(minY, CultureInfo.InvariantCulture));
+         e.SetAttribute("MaxX", System.Convert.ToString(maxX, CultureInfo.InvariantCulture));
+         e.SetAttribute("MaxY", System.Convert.ToString(maxY, CultureInfo.InvariantCulture));
          msg.Modifications.AppendChild(e);
 
          using (var twObj = new TimeOutWrapper("LoadGetImageTask: " + jobName, TimeOutPeriod))
@@ -774,10 +776,10 @@ namespace TeldaTix
          msg.AngleUnits = (int)AngleUnits;
 
          XmlElement e = msg.Modifications.OwnerDocument.CreateElement("Offset");
-         e.SetAttribute("OffsetX", System.Convert.ToString(offsetX));
-         e.SetAttribute("OffsetY", System.Convert.ToString(offsetY));
-         e.SetAttribute("SolnOffsetX", System.Convert.ToString(solnOffsetX));
-         e.SetAttribute("SolnOffsetY", System.Convert.ToString(solnOffsetY));
+         e.SetAttribute("OffsetX", System.Convert.ToString(offsetX, CultureInfo.InvariantCulture));
+         e.SetAttribute("OffsetY", System.Convert.ToString(offsetY, CultureInfo.InvariantCulture));
+         e.SetAttribute("SolnOffsetX", System.Convert.ToString(solnOffsetX, CultureInfo.InvariantCulture));
+         e.SetAttribute("SolnOffsetY", System.Convert.ToString(solnOffsetY, CultureInfo.InvariantCulture));
          msg.Modifications.AppendChild(e);
 
          using (var twObj = new TimeOutWrapper("LoadVisionTask(Offset): " + jobName, TimeOutPeriod))
@@ -810,8 +812,8 @@ namespace TeldaTix
             return;
          }
 
-         // _jobList is the same list object handed out by RequestVisionTaskList, so a later list
-         // reply changes the caller's earlier result too.
+         // RequestVisionTaskList hands out a copy of _jobList, so a later list reply leaves the
+         // caller's earlier result unchanged.
          _jobList.Clear();
          Log("Job List");
 
@@ -1107,11 +1109,14 @@ namespace TeldaTix
             key = Registry.LocalMachine.OpenSubKey(RegKey);
          }
 
-         if (key != null)
+         using (key)
          {
-            if (key.GetValue("InstallPath") != null)
+            if (key != null)
             {
-               installDirectory = key.GetValue("InstallPath").ToString();
+               if (key.GetValue("InstallPath") != null)
+               {
+                  installDirectory = key.GetValue("InstallPath").ToString();
+               }
             }
          }
 

@@ -64,7 +64,7 @@ namespace TeldaTix
 				
 				foreach (var op in timedOutOperations)
 				{
-					_listOfOperationsWaitingToTimeOut.RemoveAll(x => x.OperationName == op.OperationName);
+					_listOfOperationsWaitingToTimeOut.Remove(op);
 					TimedOutEvent(op.OperationName);
 				}
 			}
@@ -97,7 +97,7 @@ namespace TeldaTix
 		{
 			lock (_listOfOperationsWaitingToTimeOutLock)
 			{
-				_listOfOperationsWaitingToTimeOut.RemoveAll(x => x.OperationName == tInfo.OperationName);
+				_listOfOperationsWaitingToTimeOut.Remove(tInfo);
 			}
 		}
 	}

@@ -571,11 +571,11 @@ namespace VisionEngine
             return value / ToWorkspace(1, units);
         }
 
-        // The client writes numbers in its own culture; a decimal comma is read as a point.
+        // Numbers are read in the invariant culture, as the engine reads them.
         private static double Number(XmlElement e, string name)
         {
             string text = e.GetAttribute(name);
-            return text.Length == 0 ? 0 : double.Parse(text.Replace(',', '.'), CultureInfo.InvariantCulture);
+            return text.Length == 0 ? 0 : double.Parse(text, CultureInfo.InvariantCulture);
         }
 
         private static string Text(double value)

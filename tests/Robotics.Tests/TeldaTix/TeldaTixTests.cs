@@ -186,6 +186,25 @@ namespace Robotics.Tests.TeldaTix
         }
 
         [Fact]
+        public void LoadSendsOffsetsAndBoundsInTheInvariantCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            string commands = "", imageCommands = "", newJob = "";
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(R.SOLLAREN_VISION_SUCCESS, Engine.LoadVisionTask("Fiducials", ref commands, 1.5, 0, 0, 0));
+                Assert.Equal(R.SOLLAREN_VISION_SUCCESS, Engine.LoadGetImageTask("Fiducials", ref newJob, ref imageCommands, 0, 0, 10.5, 4));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal("<CommandList><Image X=\"1001.5\" Y=\"2000\" IO=\"1\" /></CommandList>", commands);
+            Assert.Equal("<CommandList><Image X=\"5.25\" Y=\"2\" IO=\"1\" /></CommandList>", imageCommands);
+        }
+
+        [Fact]
         public void QuickCalibrationHandsBackTheEngineSummary()
         {
             string summary = "", missing = "unchanged";
