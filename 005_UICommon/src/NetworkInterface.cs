@@ -71,6 +71,7 @@ namespace UICommon
                 _processThread.WorkerSupportsCancellation = true;
                 _processThread.DoWork -= _processThread_DoWork;
                 _processThread.CancelAsync();
+                _processThread = null;
             }
             
             _socket.Close();
@@ -143,7 +144,10 @@ namespace UICommon
                     {                        
                         return false;
                     }
-                    // The worker is created only once. A later Open reuses the existing one.
+                    _socketClosing = false;
+                    _disconnectReason = "";
+                    // Close drops the stopped worker, so an Open after a lost or closed
+                    // connection starts a new one.
                     if (_processThread == null)
                     {
                         _processThread = new BackgroundWorker();
@@ -154,8 +158,6 @@ namespace UICommon
                     }
 
                     success = true;
-                    _socketClosing = false;
-                    _disconnectReason = "";
                 }                
             }
             catch (Exception e)

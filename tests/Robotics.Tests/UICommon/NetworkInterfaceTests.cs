@@ -28,18 +28,25 @@ namespace Robotics.Tests.UICommon
             _listener = new TcpListener(IPAddress.Loopback, 0);
             _listener.Start();
             _net = new NetworkInterface("127.0.0.1", Port);
-            _net.RegisterForMessage(UIMessageIDs.JOB_LIST_REPLY_MSG_ID, (d, a) =>
-            {
-                JobListReplyMsg m = new JobListReplyMsg();
-                m.Unpack(ref d, ref a);
-                _received.Add(m.Notes);
-            });
+            _net.RegisterForMessage(UIMessageIDs.JOB_LIST_REPLY_MSG_ID, OnJobListReply);
             _net.RegisterForMessage(UIMessageIDs.CALIBRATION_PLATE_REPLY_MSG_ID, (d, a) =>
             {
                 CalibrationPlateDescriptionReplyMsg m = new CalibrationPlateDescriptionReplyMsg();
                 m.Unpack(ref d, ref a);
                 _received.Add(m.CalibrationPlateName);
             });
+            Connect();
+        }
+
+        private void OnJobListReply(string d, byte[] a)
+        {
+            JobListReplyMsg m = new JobListReplyMsg();
+            m.Unpack(ref d, ref a);
+            _received.Add(m.Notes);
+        }
+
+        private void Connect()
+        {
             Assert.True(_net.Open());
             var accept = _listener.AcceptTcpClientAsync();
             Assert.True(accept.Wait(Waits.HangBoundMs));
@@ -141,6 +148,23 @@ namespace Robotics.Tests.UICommon
 
             Assert.Equal("kept", Next());
             Assert.True(_net.IsConnected);
+        }
+
+        [Fact]
+        public void OpenAfterALostConnectionReceivesAgain()
+        {
+            ManualResetEventSlim lost = new ManualResetEventSlim();
+            _net.ConnectionWasLost += (s, e) => lost.Set();
+            _peer.Close();
+            Assert.True(lost.Wait(Waits.HangBoundMs), "loss not noticed");
+
+            // Close cleared the callbacks, so they are registered again as before the first Open.
+            _net.RegisterForMessage(UIMessageIDs.JOB_LIST_REPLY_MSG_ID, OnJobListReply);
+            // Out of xunit's context, which would wait for the new worker to end, as for the first Open.
+            SynchronizationContext.SetSynchronizationContext(null);
+            Connect();
+            Write(Reply("again"));
+            Assert.Equal("again", Next());
         }
 
         [Fact]
