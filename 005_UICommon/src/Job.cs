@@ -166,8 +166,8 @@ namespace UICommon
         //should be evenly spaced
         public void Replicate(int pathCount)
         {
-            // Returns without changes when there is not exactly one ReturnTool.
-            if (!Valid)
+            // Returns without changes when there is not exactly one ReturnTool or it has no path.
+            if (!Replicatable)
                 return;
 
             XmlNode returnTool = GetReturnTool();

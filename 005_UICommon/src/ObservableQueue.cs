@@ -30,10 +30,11 @@ namespace UICommon
 		new public void Add( T item )
 		{
 			// A negative capacity turns off trimming; zero or positive keeps the newest items,
-			// e.g. capacity 3 holding a,b,c then Add(d) leaves b,c,d.
+			// e.g. capacity 3 holding a,b,c then Add(d) leaves b,c,d; capacity 0 keeps
+			// only the item just added.
 			if ( _capacity >= 0 )
 			{
-				while ( this.Count >= _capacity )
+				while ( this.Count > 0 && this.Count >= _capacity )
 					this.RemoveAt( 0 );
 			}
 			base.Add( item );
@@ -42,7 +43,7 @@ namespace UICommon
 		{
 			if ( _capacity >= 0 )
 			{
-				while ( this.Count >= _capacity )
+				while ( this.Count > 0 && this.Count >= _capacity )
 					this.RemoveAt( 0 );
 			}
 			base.Add( item );

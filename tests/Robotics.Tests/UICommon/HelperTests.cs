@@ -46,6 +46,15 @@ namespace Robotics.Tests.UICommon
         }
 
         [Fact]
+        public void ObservableQueueWithCapacityZeroKeepsTheNewest()
+        {
+            ObservableQueue<string> queue = new ObservableQueue<string>(0);
+            queue.Add("a");
+            queue.Enqueue("b");
+            Assert.Equal(new[] { "b" }, queue.ToArray());
+        }
+
+        [Fact]
         public void ConsoleLinesBufferDropsTheOldestThird()
         {
             ConsoleLinesBuffer buffer = new ConsoleLinesBuffer(4);

@@ -91,5 +91,18 @@ namespace Robotics.Tests.UICommon
             job.Replicate(3);
             Assert.Equal(before, job.JobXmlDoc.OuterXml);
         }
+
+        [Fact]
+        public void JobWithoutPathsIsNotReplicated()
+        {
+            Job job = LoadExampleJob();
+            XmlNode returnTool = ReturnTool(job);
+            returnTool.RemoveChild(job.GetPath(1));
+            string before = job.JobXmlDoc.OuterXml;
+
+            Assert.True(job.Valid);
+            job.Replicate(3);
+            Assert.Equal(before, job.JobXmlDoc.OuterXml);
+        }
     }
 }
