@@ -18,10 +18,10 @@ namespace UICommon
 
         const int TIMER_INTERVAL = 100;
         /// <summary>
-        /// The timer is static, so every instance shares one timer, and each new list replaces it.
-        /// Only the most recently built list's timer drives throttled notification.
+        /// Each list has its own timer. It stops on a tick with nothing to notify, and a throttled
+        /// Add starts it again, so an idle list is not kept alive by its timer.
         /// </summary>
-        static DispatcherTimer _pulseNotifyDataChanged;
+        DispatcherTimer _pulseNotifyDataChanged;
 
 
 
@@ -79,7 +79,7 @@ namespace UICommon
         void InitBuffering()
         {
 
-            _pulseNotifyDataChanged = new DispatcherTimer();            // Shared timer
+            _pulseNotifyDataChanged = new DispatcherTimer();
             _pulseNotifyDataChanged.Interval = TimeSpan.FromMilliseconds(TIMER_INTERVAL);
             _pulseNotifyDataChanged.Tick += new EventHandler(_pulseNotifyDataChanged_Tick);
             // With throttling, a Reset is raised after more than a quarter of the capacity has
@@ -96,6 +96,8 @@ namespace UICommon
         {
             if (_pointsAddedOrModifiedSinceLastNotify > 0)
                 IssueNotify();
+            else
+                _pulseNotifyDataChanged.Stop();
         }
 
 
@@ -108,10 +110,11 @@ namespace UICommon
             // count 4, it is (1+4)%4 = 1, which overwrites the oldest item.
             var insertionIndex = (startIndex + _count) % _capacity;
             // When full, the start moves past the overwritten item and the count stays at
-            // capacity. The start itself is never wrapped, and the indexers apply the modulo.
-            if (startIndex + _count >= _capacity)
+            // capacity. The start is wrapped too, so it cannot overflow on a long stream.
+            bool overwritten = startIndex + _count >= _capacity;
+            if (overwritten)
             {
-                startIndex++;
+                startIndex = (startIndex + 1) % _capacity;
             }
             else
             {
@@ -122,6 +125,7 @@ namespace UICommon
             if (_enableNotifyThrottling)
             {
                 _pointsAddedOrModifiedSinceLastNotify++;
+                _pulseNotifyDataChanged.Start();
 
                 if (_pointsAddedOrModifiedSinceLastNotify > _pointsToBufferBeforeNotifying)
 
@@ -129,7 +133,10 @@ namespace UICommon
             }
             else
             {
-                if (CollectionChanged!=null)
+                // An overwrite also drops the oldest item, so it raises Reset rather than Add.
+                if (overwritten)
+                    IssueNotify();
+                else if (CollectionChanged!=null)
                     CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item));
             }
         }
@@ -185,7 +192,7 @@ namespace UICommon
             lock (locker)
             {
                 // The array is kept, so old items remain referenced until overwritten. Contains
-                // and IndexOf may still find them.
+                // and IndexOf look only at the first Count slots, so they no longer find them.
                 _count = 0;
                 startIndex = 0;
             }
@@ -236,7 +243,7 @@ namespace UICommon
         #region Some of these are problematic for this implementation
         public int IndexOf(T item)
         {
-            var index = Array.IndexOf(_array, item);
+            var index = Array.IndexOf(_array, item, 0, _count);
             // This converts the physical array position to a position relative to the start. The
             // start is reduced mod capacity first, so an unwrapped start still gives a value in
             // 0..capacity-1.
@@ -248,8 +255,8 @@ namespace UICommon
         object locker = new object();
         public bool Contains(T item)
         {
-            // This searches the whole backing array, including slots beyond Count.
-            return Array.IndexOf(_array, item) > -1;
+            // Until the list is full the start is 0, so the items are the first Count slots.
+            return Array.IndexOf(_array, item, 0, _count) > -1;
         }
 
         public void CopyTo(T[] array, int arrayIndex)

@@ -25,8 +25,9 @@ namespace Robotics.Tests.UICommon
             Assert.Equal(2, list.IndexOf(5));
             list[0] = 9;
             Assert.Equal(9, list.First());
-            Assert.Equal(5, actions.Count(a => a == NotifyCollectionChangedAction.Add));
-            Assert.Equal(NotifyCollectionChangedAction.Reset, actions.Last());
+            // The two adds that overwrite, like the set, raise Reset: the count did not grow.
+            NotifyCollectionChangedAction add = NotifyCollectionChangedAction.Add, reset = NotifyCollectionChangedAction.Reset;
+            Assert.Equal(new[] { add, add, add, reset, reset, reset }, actions.ToArray());
         }
 
         [Fact]
