@@ -56,14 +56,15 @@ namespace UICommon
         }
 
         /// <summary>
-        /// With the list given up front, the update flag stays false and no Loaded handler is
-        /// added. An entry matching the current fields keeps its stored values.
+        /// With the list given up front, no Loaded handler is added. The update flag is set once
+        /// the list is restored, so Add and Connect write the edited fields into the matching entry.
         /// </summary>
         public CommonConnectionDialog(string list)
         {
             RecentConnectionsListAsAString = list;
             InitializeComponent();
             RestoreSettings();
+            _updateWithDlgValues = true;
         }
 
         void CommonConnectionDialog_Loaded(object sender, RoutedEventArgs e)
@@ -109,7 +110,7 @@ namespace UICommon
                 connDescription = desc;
             }
 
-            if (address != "127.0.0.1")
+            if (index == -1 && address != "127.0.0.1")
                 connDescription = address + " (" + port + ")";
             return connDescription;
         }
@@ -124,8 +125,8 @@ namespace UICommon
             if (this.RecentConnectionsListAsAString != null)
             {
                 // The format is "desc,address,port|desc,address,port". Entries without exactly
-                // three comma fields are skipped, so a description containing a comma is lost on
-                // load. An empty string yields no entries.
+                // three comma fields are skipped; SaveSettings writes commas and bars in a
+                // description as spaces, so such an entry is kept. An empty string yields no entries.
                 var connections = this.RecentConnectionsListAsAString.Split('|');
                 foreach (var connection in connections)
                 {
@@ -212,7 +213,7 @@ namespace UICommon
                 var name = connDesc.String1;
                 var address = connDesc.String2;
                 var port = connDesc.String3;
-                s += name + "," + address + "," + port;
+                s += name.Replace(',', ' ').Replace('|', ' ') + "," + address + "," + port;
                 if (i < this.ListOfConnections.Count - 1)
                 {
                     s += "|";
