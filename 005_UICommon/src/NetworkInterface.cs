@@ -75,7 +75,10 @@ namespace UICommon
             }
             
             _socket.Close();
-            _messageCallbacks.Clear();
+            lock (_messageCallbacks)
+            {
+                _messageCallbacks.Clear();
+            }
 
             if (this.ConnectionWasLostWithReason != null)
             {
@@ -175,22 +178,24 @@ namespace UICommon
 
         public bool RegisterForMessage(int id, HandleMessageCallback callback)
         {
-
-            if (_messageCallbacks.ContainsKey(id))
+            lock (_messageCallbacks)
             {
-                LastError = "Message: " + id + " already added";
-                return false;
+                if (_messageCallbacks.ContainsKey(id))
+                {
+                    LastError = "Message: " + id + " already added";
+                    return false;
+                }
+            
+                // Delegate equality is used, so one handler cannot be registered for two message ids.
+                if (_messageCallbacks.ContainsValue(callback))
+                {
+                    LastError = "Callback for message: " + id + " already added";
+                    return false; 
+                }            
+            
+                _messageCallbacks.Add(id, callback);
+                return true;
             }
-            
-            // Delegate equality is used, so one handler cannot be registered for two message ids.
-            if (_messageCallbacks.ContainsValue(callback))
-            {
-                LastError = "Callback for message: " + id + " already added";
-                return false; 
-            }            
-            
-            _messageCallbacks.Add(id, callback);
-            return true;
         }
 
         public void Send(Message msg)
@@ -477,11 +482,16 @@ namespace UICommon
                 // Only the first message element's type is used. A missing element or attribute
                 // throws and closes the connection.
                 int messageId = Convert.ToInt32(messageList[0].Attributes[UIXMLTags.TYPE_TAG].Value);      
-                if (_messageCallbacks.ContainsKey(messageId))
+                HandleMessageCallback callback;
+                lock (_messageCallbacks)
                 {
-                    // The callback gets the raw XML text and attachment on the worker thread.
-                    // Message types with no registered callback are dropped.
-                    _messageCallbacks[messageId](messageData, attachmentData);
+                    _messageCallbacks.TryGetValue(messageId, out callback);
+                }
+                if (callback != null)
+                {
+                    // The callback gets the raw XML text and attachment on the worker thread,
+                    // outside the lock. Message types with no registered callback are dropped.
+                    callback(messageData, attachmentData);
                 }  
             } 
             catch (Exception e)

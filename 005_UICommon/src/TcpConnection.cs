@@ -101,7 +101,8 @@ namespace UICommon
         /// </summary>
         public bool TryOpen(int timeOutMS)
         {
-            // The previous client is replaced without being closed first.
+            // A previous client is closed first, so its socket is not left open.
+            Close();
             _connected = false;
 
             try
@@ -124,8 +125,9 @@ namespace UICommon
                     return false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LastError = ex.Message;
                 _connected = false;
                 return false;
             }
