@@ -29,7 +29,7 @@ namespace UICommon
         {
             // The extension is registered at construction under "Extension", the same name Pack
             // and Unpack use.
-            _extension = (string)AddMessageElement("Extension", _extension);
+            _extension = AddMessageElement("Extension", _extension);
         }
 
         /// <summary>

@@ -45,9 +45,9 @@ namespace UICommon
         {
             // The plate name, validity flag and plate description are registered in this order,
             // matching Pack and Unpack.
-            _calibrationPlateName = (string)AddMessageElement("CalibrationPlateName", _calibrationPlateName);
-            _valid = (bool)AddMessageElement("Valid", _valid);
-            _calibrationPlate = (XmlElement)AddMessageElement("CalibrationPlate", _calibrationPlate);
+            _calibrationPlateName = AddMessageElement("CalibrationPlateName", _calibrationPlateName);
+            _valid = AddMessageElement("Valid", _valid);
+            _calibrationPlate = AddMessageElement("CalibrationPlate", _calibrationPlate);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace UICommon
         {
             // The plate name is registered at construction under the element name Pack and Unpack
             // use.
-            _calibrationPlateName = (string)AddMessageElement("CalibrationPlateName", _calibrationPlateName);
+            _calibrationPlateName = AddMessageElement("CalibrationPlateName", _calibrationPlateName);
         }
 
         /// <summary>

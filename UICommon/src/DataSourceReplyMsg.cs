@@ -52,10 +52,10 @@ namespace UICommon
         {
             // Each field is registered with the base message in the constructor. The stored value
             // is whatever AddMessageElement returns for the element name.
-            _jobName = (string)AddMessageElement("JobName", _jobName);
-            _success = (bool)AddMessageElement("Success", _success);
-            _dataSources = (XmlElement)AddMessageElement("DataSources", _dataSources);
-            _notes = (string)AddMessageElement("Notes", _notes);
+            _jobName = AddMessageElement("JobName", _jobName);
+            _success = AddMessageElement("Success", _success);
+            _dataSources = AddMessageElement("DataSources", _dataSources);
+            _notes = AddMessageElement("Notes", _notes);
         }
 
         /// <summary>

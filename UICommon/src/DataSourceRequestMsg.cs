@@ -24,7 +24,7 @@ namespace UICommon
         {
             // The job name is registered at construction under the same element name that Pack and
             // Unpack use.
-            _jobName = (string)AddMessageElement("JobName", _jobName);
+            _jobName = AddMessageElement("JobName", _jobName);
         }
 
         public override byte[] Pack()

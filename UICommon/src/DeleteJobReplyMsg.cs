@@ -53,9 +53,9 @@ namespace UICommon
         {
             // The constructor registers all three fields, so the element set is defined before any
             // value is assigned.
-            _jobName = (string)AddMessageElement("JobName", _jobName);
-            _success = (bool)AddMessageElement("Success", _success);
-            _notes = (string)AddMessageElement("Notes", _notes);
+            _jobName = AddMessageElement("JobName", _jobName);
+            _success = AddMessageElement("Success", _success);
+            _notes = AddMessageElement("Notes", _notes);
         }
 
 

@@ -28,7 +28,7 @@ namespace UICommon
         {
             // The job name is registered at construction. Its value is taken from the base
             // message's return, not the null field.
-            _jobName = (string)AddMessageElement("JobName", _jobName);
+            _jobName = AddMessageElement("JobName", _jobName);
         }
 
         /// <summary>

@@ -63,11 +63,11 @@ namespace UICommon
         {
             // The element names here must stay identical to those in the request message, so the
             // two sides share a schema.
-            _systemLogging = (XmlElement)AddMessageElement("SystemLogging", _systemLogging);
-            _dataLogging = (XmlElement)AddMessageElement("DataLogging", _dataLogging);
-            _action = (int)AddMessageElement("Action", _action);
-            _success = (bool)AddMessageElement("Success", _success);
-            _notes = (string)AddMessageElement("Notes", _notes);
+            _systemLogging = AddMessageElement("SystemLogging", _systemLogging);
+            _dataLogging = AddMessageElement("DataLogging", _dataLogging);
+            _action = AddMessageElement("Action", _action);
+            _success = AddMessageElement("Success", _success);
+            _notes = AddMessageElement("Notes", _notes);
         }
 
         /// <summary>

@@ -49,9 +49,9 @@ namespace UICommon
         {
             // All three elements are registered in the constructor, using the same names Pack and
             // Unpack use.
-            _systemLogging = (XmlElement)AddMessageElement("SystemLogging", _systemLogging);
-            _dataLogging = (XmlElement)AddMessageElement("DataLogging", _dataLogging);
-            _action = (int)AddMessageElement("Action", _action);
+            _systemLogging = AddMessageElement("SystemLogging", _systemLogging);
+            _dataLogging = AddMessageElement("DataLogging", _dataLogging);
+            _action = AddMessageElement("Action", _action);
         }
 
         /// <summary>

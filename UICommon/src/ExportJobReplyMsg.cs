@@ -40,9 +40,9 @@ namespace UICommon
         {
             // The constructor registers the job name, the success flag and the notes under fixed
             // element names.
-            _jobName = (string)AddMessageElement("JobName", _jobName);
-            _success = (bool)AddMessageElement("Success", _success);
-            _notes = (string)AddMessageElement("Notes", _notes);
+            _jobName = AddMessageElement("JobName", _jobName);
+            _success = AddMessageElement("Success", _success);
+            _notes = AddMessageElement("Notes", _notes);
         }
 
         /// <summary>
