@@ -227,23 +227,23 @@ namespace UICommon
 
             XmlNodeList childElements = rootElement.ChildNodes;
 
-            foreach (XmlNode tmp in childElements)
+            foreach (XmlNode child in childElements)
             {
-                if (tmp.Attributes.GetNamedItem(UIXMLTags.TYPE_TAG) != null)
+                if (child.Attributes.GetNamedItem(UIXMLTags.TYPE_TAG) != null)
                 {                    
-                    foreach (XmlNode attributes in tmp.Attributes)
+                    foreach (XmlNode attribute in child.Attributes)
                     {
                         // Replace swaps every occurrence, so any attribute text containing the old
                         // separator is altered too, not only numbers.
-                        newValue = attributes.Value.Replace(oldSeparator, newSeparator);
+                        newValue = attribute.Value.Replace(oldSeparator, newSeparator);
 
-                        attributes.Value = newValue;
+                        attribute.Value = newValue;
                     }
                 }
 
                 // The recursion reaches every nesting level, so nested typed elements are
                 // converted as well as direct children.
-                ConvertCulture((XmlElement)tmp, fromCulture, toCulture);
+                ConvertCulture((XmlElement)child, fromCulture, toCulture);
             }
         }
     }
