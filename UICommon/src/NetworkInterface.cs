@@ -478,7 +478,7 @@ namespace UICommon
                 XmlDocument xmlDataStream = new XmlDocument();
                 xmlDataStream.LoadXml(messageData);
             
-                XmlNodeList messageList = xmlDataStream.GetElementsByTagName((string)UIXMLTags.MESSAGE_TAG);
+                XmlNodeList messageList = xmlDataStream.GetElementsByTagName(UIXMLTags.MESSAGE_TAG);
                 // Only the first message element's type is used. A missing element or attribute
                 // throws and closes the connection.
                 int messageId = Convert.ToInt32(messageList[0].Attributes[UIXMLTags.TYPE_TAG].Value);      
