@@ -58,7 +58,7 @@ namespace UICommon
             FlatImage testImage = new FlatImage(w, h);
             byte[] data = testImage.Data;
             int stride = w;
-            int edgeLocation = (int)((double)h * 0.55);
+            int edgeLocation = (int)(h * 0.55);
             byte background =  240;
             byte foreground =  30;
             //edge aproximatly 15 pixel wide
@@ -95,7 +95,7 @@ namespace UICommon
             FlatImage testImage = new FlatImage(w, h);
             byte[] data = testImage.Data;
             int stride = w;
-            int edgeLocation = (int)((double)w * 0.55);
+            int edgeLocation = (int)(w * 0.55);
             byte background = 240;
             byte foreground = 30;
             double edgePixelWidth = 6;
