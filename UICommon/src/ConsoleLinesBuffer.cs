@@ -60,8 +60,7 @@ namespace UICommon
         }
         public void Clear()
         {
-            var b = new StringBuilder("");
-            _consoleBuffer = b;
+            _consoleBuffer = new StringBuilder("");
             _consoleLinesCount = 0;
 
             NotifyPropertyChanged("Buffer");
