@@ -431,11 +431,11 @@ namespace UICommon
         /// Writes the coordinates in sequence over all Image nodes in the document, so the
         /// flattened list must follow document order and must not exceed the number of Image nodes.
         /// </summary>
-        private void UpdateImageLocations(List<List<ImageLocation>> offsets)
+        private void UpdateImageLocations(List<List<ImageLocation>> imageLocations)
         {
             int counter = 0;
             XmlNodeList imageNodes = JobXmlDoc.GetElementsByTagName("Image");
-            foreach (List<ImageLocation> currentPath in offsets)
+            foreach (List<ImageLocation> currentPath in imageLocations)
             {
                 int count = currentPath.Count;
                 foreach (ImageLocation val in currentPath)
