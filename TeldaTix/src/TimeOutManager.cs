@@ -10,7 +10,7 @@ namespace TeldaTix
 
 		public TimeOutWrapper(string operationName, int milliseconds)
 		{
-			System.DateTime deadlineTime = DateTime.Now + System.TimeSpan.FromMilliseconds((double)milliseconds);
+			System.DateTime deadlineTime = DateTime.Now + System.TimeSpan.FromMilliseconds(milliseconds);
 			_tInfo = new TimeOutInfo(operationName, deadlineTime);
 			TimeOutManager.OperationStarted(_tInfo);
 		}
