@@ -10,8 +10,7 @@ namespace TeldaTix
 
 		public TimeOutWrapper(string operationName, int milliseconds)
 		{
-			System.DateTime deadlineTime = DateTime.Now + System.TimeSpan.FromMilliseconds(milliseconds);
-			_tInfo = new TimeOutInfo(operationName, deadlineTime);
+			_tInfo = new TimeOutInfo(operationName, DateTime.Now + System.TimeSpan.FromMilliseconds(milliseconds));
 			TimeOutManager.OperationStarted(_tInfo);
 		}
 
