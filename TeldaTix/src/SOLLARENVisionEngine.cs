@@ -99,9 +99,7 @@ namespace TeldaTix
          // fire the handler function.
          if (ConnectionToEngineWasLostEvent != null)
          {
-            object obj = new object();
-            System.EventArgs args = new System.EventArgs();
-            ConnectionToEngineWasLostEvent(obj, args);
+            ConnectionToEngineWasLostEvent(new object(), new System.EventArgs());
          }
 
          // Indicates the connection has been dropped.
@@ -503,8 +501,7 @@ namespace TeldaTix
 
                // Mixes "\\Engine\\" with "/" to give a path such as
                // C:\X\Engine\/SOLLARENVisionEngine.exe, which Windows path handling accepts.
-               var psiApp = _engineDirectory + "/SOLLARENVisionEngine.exe";
-               _engineProcess.StartInfo.FileName = psiApp;
+               _engineProcess.StartInfo.FileName = _engineDirectory + "/SOLLARENVisionEngine.exe";
                _engineProcess.StartInfo.WorkingDirectory = _engineDirectory;
 
                // Optional cmd-line argument
