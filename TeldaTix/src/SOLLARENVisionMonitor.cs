@@ -844,7 +844,7 @@ namespace TeldaTix
                     //Convert the double from workspace to mm.
                     double value = 0;
                     result.GetData(ref value);
-                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value / (double)_calibrationFactor);
+                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value / _calibrationFactor);
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -852,7 +852,7 @@ namespace TeldaTix
                     //Convert the double from workspace to inches.
                     double value = 0;
                     result.GetData(ref value);
-                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value / (double)_calibrationFactor / 25.4);
+                    result = new UICommon.DataContainer(DataTypeEnum.eDbl, value / _calibrationFactor / 25.4);
                 }
             }
             else if (result.DataType == DataTypeEnum.eLine)
@@ -872,7 +872,7 @@ namespace TeldaTix
                     //Convert the line radius from workspace to mm.
                     UICommon.Line val = new UICommon.Line();
                     result.GetData(ref val);
-                    val.Radius = val.Radius / (double)_calibrationFactor;
+                    val.Radius = val.Radius / _calibrationFactor;
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -880,7 +880,7 @@ namespace TeldaTix
                     //Convert the line radius from workspace to inches.
                     UICommon.Line val = new UICommon.Line();
                     result.GetData(ref val);
-                    val.Radius = val.Radius / (double)_calibrationFactor;
+                    val.Radius = val.Radius / _calibrationFactor;
                     val.Radius = val.Radius / 25.4;
                 }
             }
@@ -892,9 +892,9 @@ namespace TeldaTix
                     //Convert the circle from workspace to mm.
                     UICommon.Circle val = new UICommon.Circle();
                     result.GetData(ref val);
-                    val.Center.X = val.Center.X / (double)_calibrationFactor;
-                    val.Center.Y = val.Center.Y / (double)_calibrationFactor;
-                    val.Radius = val.Radius / (double)_calibrationFactor;
+                    val.Center.X = val.Center.X / _calibrationFactor;
+                    val.Center.Y = val.Center.Y / _calibrationFactor;
+                    val.Radius = val.Radius / _calibrationFactor;
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -902,11 +902,11 @@ namespace TeldaTix
                     //Convert the circle from workspace to inches.
                     UICommon.Circle val = new UICommon.Circle();
                     result.GetData(ref val);
-                    val.Center.X = val.Center.X / (double)_calibrationFactor;
+                    val.Center.X = val.Center.X / _calibrationFactor;
                     val.Center.X = val.Center.X / 25.4;
-                    val.Center.Y = val.Center.Y / (double)_calibrationFactor;
+                    val.Center.Y = val.Center.Y / _calibrationFactor;
                     val.Center.Y = val.Center.Y / 25.4;
-                    val.Radius = val.Radius / (double)_calibrationFactor;
+                    val.Radius = val.Radius / _calibrationFactor;
                     val.Radius = val.Radius / 25.4;
                 }
             }
@@ -928,8 +928,8 @@ namespace TeldaTix
                     //Convert the cross from workspace to mm.
                     UICommon.Cross val = new UICommon.Cross();
                     result.GetData(ref val);
-                    val.Center.X = val.Center.X / (double)_calibrationFactor;
-                    val.Center.Y = val.Center.Y / (double)_calibrationFactor;
+                    val.Center.X = val.Center.X / _calibrationFactor;
+                    val.Center.Y = val.Center.Y / _calibrationFactor;
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -937,9 +937,9 @@ namespace TeldaTix
                     //Convert the cross from workspace to inches.
                     UICommon.Cross val = new UICommon.Cross();
                     result.GetData(ref val);
-                    val.Center.X = val.Center.X / (double)_calibrationFactor;
+                    val.Center.X = val.Center.X / _calibrationFactor;
                     val.Center.X = val.Center.X / 25.4;
-                    val.Center.Y = val.Center.Y / (double)_calibrationFactor;
+                    val.Center.Y = val.Center.Y / _calibrationFactor;
                     val.Center.Y = val.Center.Y / 25.4;
                 }
             }
@@ -954,8 +954,8 @@ namespace TeldaTix
                     //Convert the point from workspace to mm.
                     UICommon.Point2D value = new UICommon.Point2D();
                     result.GetData(ref value);
-                    value.X = value.X / (double)_calibrationFactor;
-                    value.Y = value.Y / (double)_calibrationFactor;
+                    value.X = value.X / _calibrationFactor;
+                    value.Y = value.Y / _calibrationFactor;
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -963,8 +963,8 @@ namespace TeldaTix
                     //Convert the point from workspace to inches.
                     UICommon.Point2D value = new UICommon.Point2D();
                     result.GetData(ref value);
-                    value.X = value.X / (double)_calibrationFactor / 25.4;
-                    value.Y = value.Y / (double)_calibrationFactor / 25.4;
+                    value.X = value.X / _calibrationFactor / 25.4;
+                    value.Y = value.Y / _calibrationFactor / 25.4;
                 }
             }
             else if (result.DataType == DataTypeEnum.eRect
@@ -987,8 +987,8 @@ namespace TeldaTix
                     //Convert the Position Rotation Scale from workspace to mm.
                     UICommon.PRS val = new UICommon.PRS();
                     result.GetData(ref val);
-                    val.Offset.X = val.Offset.X / (double)_calibrationFactor;
-                    val.Offset.Y = val.Offset.Y / (double)_calibrationFactor;
+                    val.Offset.X = val.Offset.X / _calibrationFactor;
+                    val.Offset.Y = val.Offset.Y / _calibrationFactor;
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -996,9 +996,9 @@ namespace TeldaTix
                     //Convert the point from workspace to inches.
                     UICommon.PRS val = new UICommon.PRS();
                     result.GetData(ref val);
-                    val.Offset.X = val.Offset.X / (double)_calibrationFactor;
+                    val.Offset.X = val.Offset.X / _calibrationFactor;
                     val.Offset.X = val.Offset.X / 25.4;
-                    val.Offset.Y = val.Offset.Y / (double)_calibrationFactor;
+                    val.Offset.Y = val.Offset.Y / _calibrationFactor;
                     val.Offset.Y = val.Offset.Y / 25.4;
                 }
             }
@@ -1019,8 +1019,8 @@ namespace TeldaTix
                     //Convert the Origin Rotation Scale from workspace to mm.
                     UICommon.OrsStruct val = new UICommon.OrsStruct();
                     result.GetData(ref val);
-                    val.Offset.X = val.Offset.X / (double)_calibrationFactor;
-                    val.Offset.Y = val.Offset.Y / (double)_calibrationFactor;                	
+                    val.Offset.X = val.Offset.X / _calibrationFactor;
+                    val.Offset.Y = val.Offset.Y / _calibrationFactor;                	
                 }
                 else if (dstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_INCHES
                     && msgDstUnits == SOLLAREN_VISION_DISTANCE_UNIT.DISTANCE_UNITS_WORKSPACE)
@@ -1028,8 +1028,8 @@ namespace TeldaTix
                     //Convert the Origin Rotation Scale from workspace to inches.
                     UICommon.OrsStruct val = new UICommon.OrsStruct();
                     result.GetData(ref val);
-                    val.Offset.X = val.Offset.X / (double)_calibrationFactor;
-                    val.Offset.Y = val.Offset.Y / (double)_calibrationFactor;
+                    val.Offset.X = val.Offset.X / _calibrationFactor;
+                    val.Offset.Y = val.Offset.Y / _calibrationFactor;
                     val.Offset.X = val.Offset.X / 25.4;
                     val.Offset.Y = val.Offset.Y / 25.4;
                 }
