@@ -10,9 +10,9 @@ namespace MelsaNo
 {
     public class TelegramBuilder
     {
-        public const byte STX = (byte)2;
-        public const byte ETX = (byte)3;
-        public const byte DLE = (byte)16;
+        public const byte STX = 2;
+        public const byte ETX = 3;
+        public const byte DLE = 16;
         public const int MAX_LD_BUFFER = 4095;
         public const int RM_CONNECTION_REQUEST = 1;
         public const int RM_CONNECTION_OFF = 2;
@@ -1060,7 +1060,7 @@ namespace MelsaNo
                     case RM_RQ_EXECUTIONNO:
                         // The initial value is overwritten when GetReturnValues matches, and for
                         // both of these commands it always matches.
-                        intValue = (int)cmdnr;
+                        intValue = cmdnr;
                         GetReturnValues(cmdnr, buf, ref intValue);       // get int value
                         buf = BitConverter.GetBytes(intValue);
                         return 1;
@@ -1532,7 +1532,7 @@ namespace MelsaNo
                     (act_high == ref_high && act_majver == ref_majver && act_version > ref_version))
                     ret = true;
                 else if (act_high == ref_high && act_majver == ref_majver && act_version == ref_version && // all versions are equal
-                    act_minver >= Math.Pow((double)10, (double)(parts_act[3].Length - parts_ref[3].Length)) * (double)ref_minver)    // and minver is equal or newer
+                    act_minver >= Math.Pow(10, parts_act[3].Length - parts_ref[3].Length) * ref_minver)    // and minver is equal or newer
                     ret = true;
                 else
                     ret = false;
