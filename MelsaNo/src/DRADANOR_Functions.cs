@@ -1475,7 +1475,7 @@ namespace MelsaNo
                 // final state.
                 automode = (((state & StateAutomaticMode) > 0)
                     && ((state & StateError) == 0));
-                rv = (Int32)(automode ? 1 : 0); //true => switching succeeded
+                rv = automode ? 1 : 0; //true => switching succeeded
             }
             catch
             {
