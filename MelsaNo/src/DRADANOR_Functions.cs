@@ -2016,7 +2016,7 @@ namespace MelsaNo
         public String GetMarkingParameterSets()
         {
 			byte[] block;
-			string strVersion = "";
+			string strParameterSets = "";
 			if (!once)
             {
                 return "";
@@ -2032,10 +2032,9 @@ namespace MelsaNo
                 if (SendAndReceive(out tc, block) == 1)
                 {
 					block = tc.answer;
-					// The answer is decoded as UTF-16LE and trailing NUL padding is removed. The
-					// variable name aside, this is the parameter-set list, not a version.
-					strVersion = Encoding.Unicode.GetString(block);
-					strVersion = strVersion.TrimEnd('\0');
+					// The answer is decoded as UTF-16LE and trailing NUL padding is removed.
+					strParameterSets = Encoding.Unicode.GetString(block);
+					strParameterSets = strParameterSets.TrimEnd('\0');
 				}
 				else
 				{
@@ -2050,7 +2049,7 @@ namespace MelsaNo
 			catch
 			{
 			}
-			return strVersion;
+			return strParameterSets;
         }
         /// <summary>
         /// If the LaserDesk main window is visible and this function is called, the LaserDesk will hide the last active windows.
@@ -2196,7 +2195,7 @@ namespace MelsaNo
         public String GetLayerNamesOfJob()
         {
 			byte[] block;
-			string strVersion = "";
+			string strLayerNames = "";
 			if (!once)
             {
                 return "";
@@ -2213,8 +2212,8 @@ namespace MelsaNo
                 {
 					block = tc.answer;
 					// The answer is decoded as UTF-16LE and trailing NUL padding is removed.
-					strVersion = Encoding.Unicode.GetString(block);
-					strVersion = strVersion.TrimEnd('\0');
+					strLayerNames = Encoding.Unicode.GetString(block);
+					strLayerNames = strLayerNames.TrimEnd('\0');
 				}
 				else
 				{
@@ -2229,7 +2228,7 @@ namespace MelsaNo
 			catch
 			{
 			}
-			return strVersion;
+			return strLayerNames;
         }
 
         /// <summary>
