@@ -1451,12 +1451,12 @@ namespace MelsaNo
 
             foreach (NetworkInterface net_if in nifs)
             {
-                UnicastIPAddressInformationCollection interfaces = net_if.GetIPProperties().UnicastAddresses;
-                if (interfaces.Count > 0)
+                UnicastIPAddressInformationCollection addresses = net_if.GetIPProperties().UnicastAddresses;
+                if (addresses.Count > 0)
                 {
                     isIPv4 = net_if.Supports(NetworkInterfaceComponent.IPv4);
                     isIPv6 = net_if.Supports(NetworkInterfaceComponent.IPv6);
-                    test_addr = interfaces.ElementAt(0).Address.ToString();
+                    test_addr = addresses.ElementAt(0).Address.ToString();
                     if (isIPv4)
                     {
                         if (test_addr.CompareTo("127.0.0.1") != 0)
