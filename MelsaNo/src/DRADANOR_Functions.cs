@@ -240,7 +240,7 @@ namespace MelsaNo
                 InitializeConnection(ipAdr, Port);
                 // The string argument is passed through unchanged to the telegram builder as part
                 // of the connect command.
-                byte[] block = TelegramBuilder.MakeCommand(1, "1990");
+                byte[] block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_CONNECTION_REQUEST, "1990");
 
                 if (block == null) return 0;
                 SLAnswer tc;
@@ -254,7 +254,7 @@ namespace MelsaNo
 				// GetVersion sends its own telegram, so the connect telegram is saved here and
 				// restored below. GetByteStream then still shows the connect request.
 				byte[] old = LastTelegram;
-                if (tc.cmd == 1)
+                if (tc.cmd == TelegramBuilder.RM_CONNECTION_REQUEST)
                 {
                     // This value must be captured before GetVersion, because GetVersion's own
                     // exchange overwrites retVal.
@@ -265,7 +265,7 @@ namespace MelsaNo
                     LastTelegram = old;
                     return retCmd;
                 }
-                else if(tc.cmd != 0 && tc.cmd != 1)
+                else if(tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_CONNECTION_REQUEST)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -302,7 +302,7 @@ namespace MelsaNo
 			}
             try
             {
-                block = TelegramBuilder.MakeCommand(2);
+                block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_CONNECTION_OFF);
                 if (block == null)
                     return 0;
                 // The disconnect telegram is sent in a try block. The handler is stopped and
@@ -312,7 +312,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 2)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_CONNECTION_OFF)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     rv = 0;
@@ -346,7 +346,7 @@ namespace MelsaNo
             }
             try
             {
-                block = TelegramBuilder.MakeCommand(3);
+                block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_PROGRAM_VERSION);
                 if (block == null)
                 {
                     return "";
@@ -365,7 +365,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if(tc.cmd != 0 && tc.cmd != 3)
+				if(tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_PROGRAM_VERSION)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return "";
@@ -435,7 +435,7 @@ namespace MelsaNo
             }
             try
             {
-                block = TelegramBuilder.MakeCommand(4);
+                block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_PROGRAM_STATUS);
                 if (block == null)
                 {
                     return 0;
@@ -451,7 +451,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-				if(tc.cmd != 0 && tc.cmd != 4)
+				if(tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_PROGRAM_STATUS)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					retVal = 0;
@@ -500,11 +500,11 @@ namespace MelsaNo
 				int cmd;
 				if (on)
 				{
-					cmd = 5;
+					cmd = TelegramBuilder.RM_MODE_REQUEST;
 				}
 				else
 				{
-					cmd = 6;
+					cmd = TelegramBuilder.RM_MODE_OFF;
 				}
 				
 				block = TelegramBuilder.MakeCommand(cmd);
@@ -598,7 +598,7 @@ namespace MelsaNo
 					save = 0;
 				}
 				// The save flag is sent as 1 or 0.
-				block = TelegramBuilder.MakeCommand(7, jobname, save);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_JOB_OPEN, jobname, save);
 				
                 if (block == null)
                 {
@@ -609,7 +609,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-				if(tc.cmd != 0 && tc.cmd != 7)
+				if(tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_JOB_OPEN)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -688,7 +688,7 @@ namespace MelsaNo
                 {
                     save = 0;
                 }
-                block = TelegramBuilder.MakeCommand(7, jobname, save);
+                block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_JOB_OPEN, jobname, save);
 
                 if (block == null)
                 {
@@ -699,7 +699,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 7)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_JOB_OPEN)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -741,7 +741,7 @@ namespace MelsaNo
 					ow = 0;
 				}
 				// Command 8 carries the job name and the overwrite flag as 1 or 0.
-				block = TelegramBuilder.MakeCommand(8, jobname, ow);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_JOB_SAVE, jobname, ow);
                 if (block == null)
                 {
                     return 0;
@@ -751,7 +751,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 8)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_JOB_SAVE)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -785,11 +785,11 @@ namespace MelsaNo
 				if (on)
 				{
 					// Command 9 switches the laser on, and command 10 switches it off.
-					cmd = 9;
+					cmd = TelegramBuilder.RM_LAS_ON;
 				}
 				else
 				{
-					cmd = 10;
+					cmd = TelegramBuilder.RM_LAS_OFF;
 				}
 
 				block = TelegramBuilder.MakeCommand(cmd);
@@ -836,7 +836,7 @@ namespace MelsaNo
             try
             {
 				// The constant 3 is passed through unchanged to the builder ahead of the UID.
-				block = TelegramBuilder.MakeCommand(11, 3, UID);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SELECT_VARIANT, 3, UID);
                 if (block == null)
                 {
                     return 0;
@@ -846,7 +846,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 11)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SELECT_VARIANT)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -874,7 +874,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(12);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_START_MARKING);
                 if (block == null)
                 {
                     return 0;
@@ -884,7 +884,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 12)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_START_MARKING)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -912,7 +912,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(13);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_EMERGENCY_STOP);
                 if (block == null)
                 {
                     return 0;
@@ -922,7 +922,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 13)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_EMERGENCY_STOP)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -952,7 +952,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(14, UID, text);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_VAR, UID, text);
                 if (block == null)
                 {
                     return 0;
@@ -962,7 +962,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 14)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_VAR)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1003,7 +1003,7 @@ namespace MelsaNo
             {
 				// The value and the selection mode are passed through unchanged. The meanings of
 				// the selection values are listed in the summary above.
-				block = TelegramBuilder.MakeCommand(15, UID, pValue, selection);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_SERIALNO, UID, pValue, selection);
 				
                 if (block == null)
                 {
@@ -1014,7 +1014,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 15)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_SERIALNO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1043,7 +1043,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(17, executions);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_PARTNO, executions);
                 if (block == null)
                 {
                     return 0;
@@ -1053,7 +1053,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 17)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_PARTNO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1081,7 +1081,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(18);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_RQ_EXECUTIONNO);
                 if (block == null)
                 {
                     return 0;
@@ -1096,7 +1096,7 @@ namespace MelsaNo
                     // After a good exchange the answer holds the count, read like GetAxisState.
                     retVal = BitConverter.ToInt32(tc.answer, 0);
                 }
-                if (tc.cmd != 0 && tc.cmd != 18)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_RQ_EXECUTIONNO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     // A wrong answer gives -10 rather than a count; a failed exchange returns its status.
@@ -1177,7 +1177,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(19, connector, output);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_IO, connector, output);
 				if (block == null)
                 {
                     return 0;
@@ -1187,7 +1187,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 19)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_IO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1236,11 +1236,11 @@ namespace MelsaNo
 				// the wrong command is sent, so GetState should be called beforehand.
 				if (automode)
 				{
-					cmd = 16;
+					cmd = TelegramBuilder.RM_SET_AUTOMODE_TEMP_TRAFO;
 				}
 				else
 				{
-					cmd = 20;
+					cmd = TelegramBuilder.RM_SET_COORTRANSFORM;
 				}
 								
 				block = TelegramBuilder.MakeCommand(cmd, xshift, yshift, rotation);
@@ -1291,11 +1291,11 @@ namespace MelsaNo
 			{
 				if (automode)
 				{
-					cmd = 16;
+					cmd = TelegramBuilder.RM_SET_AUTOMODE_TEMP_TRAFO;
 				}
 				else
 				{
-					cmd = 20;
+					cmd = TelegramBuilder.RM_SET_COORTRANSFORM;
 				}
 
 				block = TelegramBuilder.MakeCommand(cmd, xshift, yshift, rotation, ScanHead);
@@ -1373,11 +1373,11 @@ namespace MelsaNo
 			{
 				if (on)
 				{
-					cmd = 21;
+					cmd = TelegramBuilder.RM_AUTOMATIK_ON;
 				}
 				else
 				{
-					cmd = 22;
+					cmd = TelegramBuilder.RM_AUTOMATIK_OFF;
 				}
 
 				block = TelegramBuilder.MakeCommand(cmd);
@@ -1428,7 +1428,7 @@ namespace MelsaNo
             UInt32 state;
             try
             {
-                cmd = 21;
+                cmd = TelegramBuilder.RM_AUTOMATIK_ON;
 
                 block = TelegramBuilder.MakeCommand(cmd);
                 if (block == null)
@@ -1503,7 +1503,7 @@ namespace MelsaNo
             }
             try
             {
-				cmd = 23;
+				cmd = TelegramBuilder.RM_RQ_RELEASE_RTC;
 				block = TelegramBuilder.MakeCommand(cmd);
                 if (block == null)
                 {
@@ -1542,7 +1542,7 @@ namespace MelsaNo
             }
             try
             {
-				cmd = 24;
+				cmd = TelegramBuilder.RM_RQ_ACQUIRE_RTC;
 				block = TelegramBuilder.MakeCommand(cmd);
                 if (block == null)
                 {
@@ -1581,7 +1581,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(25, connector);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_IO, connector);
 
                 if (block == null)
                 {
@@ -1597,7 +1597,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 25)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_IO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1638,7 +1638,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(26, xpos, ypos, zpos);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_POS, xpos, ypos, zpos);
                 if (block == null)
                 {
                     return 0;
@@ -1648,7 +1648,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 26)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_POS)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1677,7 +1677,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(27, configName);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_CHANGE_CONFIG, configName);
 				if (block == null)
                 {
                     return 0;
@@ -1687,7 +1687,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 27)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_CHANGE_CONFIG)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1720,7 +1720,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(28, M11, M12, M21, M22, permanent);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_GLOBAL_TRAFO, M11, M12, M21, M22, permanent);
 				if (block == null)
 				{
 					return 0;
@@ -1730,7 +1730,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 28)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_GLOBAL_TRAFO)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -1758,7 +1758,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(29, selectedhead);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_ACT_SCANHEAD, selectedhead);
 				if (block == null)
 				{
 					return 0;
@@ -1768,7 +1768,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 29)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_ACT_SCANHEAD)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -1803,7 +1803,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(31, parameterName);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_CHANGE_MARKING_PARAMETER, parameterName);
                 if (block == null)
                 {
                     return 0;
@@ -1813,7 +1813,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 31)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_CHANGE_MARKING_PARAMETER)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -1851,7 +1851,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(32, filename, xPos, yPos, width, height, UID, options);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_IMPORT_VECTOR_GRAPHIC, filename, xPos, yPos, width, height, UID, options);
 				if (block == null)
 				{
 					return 0;
@@ -1861,7 +1861,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 32)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_IMPORT_VECTOR_GRAPHIC)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -1937,7 +1937,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(32, filename, xPos, yPos, width, height, UID, options);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_IMPORT_VECTOR_GRAPHIC, filename, xPos, yPos, width, height, UID, options);
 				if (block == null)
 				{
 					return 0;
@@ -1947,7 +1947,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 32)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_IMPORT_VECTOR_GRAPHIC)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -1976,7 +1976,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(33);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_MARKING_TIME);
                 if (block == null)
                 {
                     return retVal;
@@ -1989,7 +1989,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 33)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_MARKING_TIME)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     // The value -1 signals an error, because a valid execution time is never
@@ -2023,7 +2023,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(34);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_MARKING_PARAM_SET);
                 if (block == null)
                 {
                     return "";
@@ -2040,7 +2040,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 34)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_MARKING_PARAM_SET)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return "";
@@ -2076,7 +2076,7 @@ namespace MelsaNo
 				}
 				else { hide = 0; }
 
-				block = TelegramBuilder.MakeCommand(35, hide);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_HIDE_PROGRAM_GUI, hide);
                 if (block == null)
                 {
                     return 0;
@@ -2086,7 +2086,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 35)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_HIDE_PROGRAM_GUI)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2119,7 +2119,7 @@ namespace MelsaNo
             {
 				// The factor and the permanent flag are passed through unchanged. No range check
 				// is made here.
-				block = TelegramBuilder.MakeCommand(36, factor, permanent);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_POWER_SCALING, factor, permanent);
                 if (block == null)
                 {
                     return 0;
@@ -2129,7 +2129,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 36)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_POWER_SCALING)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2163,7 +2163,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(38, ParameterName, LayerName);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_MARKING_PARAMETER_SET, ParameterName, LayerName);
                 if (block == null)
                 {
                     return 0;
@@ -2173,7 +2173,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 38)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_MARKING_PARAMETER_SET)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2202,7 +2202,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(39);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_LAYER_NAMES);
                 if (block == null)
                 {
                     return "";
@@ -2219,7 +2219,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 39)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_LAYER_NAMES)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return "";
@@ -2254,7 +2254,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(40, AxisName, CommandType, Position, RefRunType);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_MOTOR_COMMAND, AxisName, CommandType, Position, RefRunType);
                 if (block == null)
                 {
                     return 0;
@@ -2264,7 +2264,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 40)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_MOTOR_COMMAND)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2295,7 +2295,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(41, AxisName);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_MOTOR_STATE_COMMAND, AxisName);
                 if (block == null)
                 {
                     return 0;
@@ -2311,7 +2311,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 41)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_MOTOR_STATE_COMMAND)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     retVal = 0;
@@ -2345,7 +2345,7 @@ namespace MelsaNo
             }
             try
             {
-				block = TelegramBuilder.MakeCommand(42, xshift, yshift, rotation);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_VIRTUAL_FIELD_TRAFO, xshift, yshift, rotation);
                 if (block == null)
                 {
                     return 0;
@@ -2355,7 +2355,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 42)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_VIRTUAL_FIELD_TRAFO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2394,7 +2394,7 @@ namespace MelsaNo
             }
             try
             {   
-				block = TelegramBuilder.MakeCommand(43, xshift, yshift, zshift, M11, M12, M21, M22);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_3DSYSTEM_TRAFO, xshift, yshift, zshift, M11, M12, M21, M22);
                 if (block == null)
                 {
                     return 0;
@@ -2404,7 +2404,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 43)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_3DSYSTEM_TRAFO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2451,7 +2451,7 @@ namespace MelsaNo
             {
 				// Both heads' values are sent in one telegram, first all of head 1 and then all of
 				// head 2, in the order of the parameters.
-				block = TelegramBuilder.MakeCommand(44, xshift1, yshift1, M11_1, M12_1, M21_1, M22_1, xshift2, yshift2, M11_2, M12_2, M21_2, M22_2);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_2SCANHEAD_TRAFO, xshift1, yshift1, M11_1, M12_1, M21_1, M22_1, xshift2, yshift2, M11_2, M12_2, M21_2, M22_2);
                 if (block == null)
                 {
                     return 0;
@@ -2461,7 +2461,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 44)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_2SCANHEAD_TRAFO)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     return 0;
@@ -2496,7 +2496,7 @@ namespace MelsaNo
 
 			try
 			{
-				block = TelegramBuilder.MakeCommand(45, CardType, SerialNr);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SELECT_CARD, CardType, SerialNr);
 				if (block == null)
 				{
 					return 0;
@@ -2506,7 +2506,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 45)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SELECT_CARD)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2541,7 +2541,7 @@ namespace MelsaNo
 			{
 				// The bool is sent as an int, 1 or 0.
 				int ed = (EqualDistance ? 1 : 0);
-				block = TelegramBuilder.MakeCommand(46, UID, Distance, MarkingTime, ed);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_CONVERT_VECTOR2POINTS, UID, Distance, MarkingTime, ed);
 				if (block == null)
 				{
 					return 0;
@@ -2551,7 +2551,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 46)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_CONVERT_VECTOR2POINTS)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2590,7 +2590,7 @@ namespace MelsaNo
 			{
 				// The last argument selects the restricted layout with an integer pulse length.
 				// The overload below passes false for the full layout with a double pulse length.
-				block = TelegramBuilder.MakeCommand(47, Power, Frequency, PulseLength, OnTime, true);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_ACTIVATE_LASER_BEAM, Power, Frequency, PulseLength, OnTime, true);
 				if (block == null)
 				{
 					return 0;
@@ -2600,7 +2600,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 47)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_ACTIVATE_LASER_BEAM)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2638,7 +2638,7 @@ namespace MelsaNo
 
 			try
 			{
-				block = TelegramBuilder.MakeCommand(47, Power, Frequency, PulseLength, OnTime, false);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_ACTIVATE_LASER_BEAM, Power, Frequency, PulseLength, OnTime, false);
 				if (block == null)
 				{
 					return 0;
@@ -2648,7 +2648,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 47)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_ACTIVATE_LASER_BEAM)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2689,7 +2689,7 @@ namespace MelsaNo
 			}
 			try
             {
-				block = TelegramBuilder.MakeCommand(50, HeadNr, Selection);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_HEAD_VALUE, HeadNr, Selection);
                 if (block == null)
                 {
                     return 0;
@@ -2715,7 +2715,7 @@ namespace MelsaNo
                 {
                     tc.cmd = 0;
                 }
-                if (tc.cmd != 0 && tc.cmd != 50)
+                if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_HEAD_VALUE)
                 {
                     m_transmission_error |= TransmissionErrorWrongMessage;
                     retVal = 0;
@@ -2756,11 +2756,11 @@ namespace MelsaNo
 				    // name is not transmitted.
 				    if (string.IsNullOrEmpty(ParameterSetName))
 					{
-						block = TelegramBuilder.MakeCommand(51, UID, ParameterID, Value);
+						block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_REPLACE_PARAMETER, UID, ParameterID, Value);
 					}
 					else
 					{
-						block = TelegramBuilder.MakeCommand(51, UID, ParameterID, Value, ParameterSetName);
+						block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_REPLACE_PARAMETER, UID, ParameterID, Value, ParameterSetName);
 					}
 
 				if (block == null)
@@ -2770,7 +2770,7 @@ namespace MelsaNo
 				retVal = SendAndReceive(out tc, block);
 				// Here the result of the exchange is not mapped to cmd = 0. A default answer has
 				// cmd 0 and is therefore not counted as a wrong message.
-				if (tc.cmd != 0 && tc.cmd != 51)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_REPLACE_PARAMETER)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					retVal = 0;
@@ -2829,7 +2829,7 @@ namespace MelsaNo
 			{
 
 				// The options are passed as uint, so a negative int keeps its bit pattern.
-				block = TelegramBuilder.MakeCommand(53, filename, length, width, height,
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_STL_SLICING, filename, length, width, height,
 					xCenterPos, yCenterPos, zBasePos, slices, (uint)options, angleOffset, digOut, digIn);
 
 				if (block == null)
@@ -2841,7 +2841,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 53)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_STL_SLICING)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2874,7 +2874,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(54, UID, MarkingCount);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_MARKING_COUNT, UID, MarkingCount);
 				if (block == null)
 				{
 					return 0;
@@ -2884,7 +2884,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 54)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_MARKING_COUNT)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2925,10 +2925,10 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(55, ID, xshift, yshift, rotation);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_SET_CONTROL_NODES_TRAFO, ID, xshift, yshift, rotation);
 				// Telegrams longer than 4095 bytes are not sent, which limits how many nodes fit
 				// in one call.
-				if ((block == null) || (block.Length > 4095))
+				if ((block == null) || (block.Length > TelegramBuilder.MAX_LD_BUFFER))
 				{
 					return 0;
 				}
@@ -2937,7 +2937,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 55)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_SET_CONTROL_NODES_TRAFO)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -2970,7 +2970,7 @@ namespace MelsaNo
 			
 			try
 			{
-				block = TelegramBuilder.MakeCommand(56, UID, fill);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_APPLY_FILLING, UID, fill);
 				if (block == null)
 				{
 					return 0;
@@ -2980,7 +2980,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 56)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_APPLY_FILLING)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					return 0;
@@ -3080,7 +3080,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(57, HeadNo, Selection);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_EXTENDED_HEAD_STATE, HeadNo, Selection);
 				if (block == null)
 				{
 					return 0;
@@ -3098,7 +3098,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 57)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_EXTENDED_HEAD_STATE)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					retVal = 0;
@@ -3135,7 +3135,7 @@ namespace MelsaNo
 			try
 			{
 				// Selection 0 asks for all values at once.
-				block = TelegramBuilder.MakeCommand(57, HeadNo, 0);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_EXTENDED_HEAD_STATE, HeadNo, 0);
 				if (block == null)
 				{
 					return 0;
@@ -3158,7 +3158,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 57)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_EXTENDED_HEAD_STATE)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					retVal = 0;
@@ -3194,7 +3194,7 @@ namespace MelsaNo
 			}
 			try
 			{
-				block = TelegramBuilder.MakeCommand(58, HeadNo, Selection);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_SENSOR_DATA, HeadNo, Selection);
 				if (block == null)
 				{
 					return 0;
@@ -3214,7 +3214,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 58)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_SENSOR_DATA)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					retVal = 0; // but return 0 for failure
@@ -3252,7 +3252,7 @@ namespace MelsaNo
 			try
 			{
 				// Selection 0 asks for all sensors of the head.
-				block = TelegramBuilder.MakeCommand(58, HeadNo, 0);
+				block = TelegramBuilder.MakeCommand(TelegramBuilder.RM_GET_SENSOR_DATA, HeadNo, 0);
 				if (block == null)
 				{
 					return 0;
@@ -3292,7 +3292,7 @@ namespace MelsaNo
 				{
 					tc.cmd = 0;
 				}
-				if (tc.cmd != 0 && tc.cmd != 58)
+				if (tc.cmd != 0 && tc.cmd != TelegramBuilder.RM_GET_SENSOR_DATA)
 				{
 					m_transmission_error |= TransmissionErrorWrongMessage;
 					// A wrong message discards the status, but number and values may already have
