@@ -181,7 +181,6 @@ namespace MelsaNo
                 {
                     case RM_CONNECTION_REQUEST:         // (password)
                         string password = (string)args[0];
-                        int.TryParse(password, out int proto);
                         // The layout is 4 length bytes + 4 command bytes + 2 bytes per char + 2
                         // NUL bytes + 1 checksum byte. For a 3-char password, len = 6 + 11 = 17.
                         len = 2 * password.Length + 2 + 8 + 1;                  // UTF-16 coded string + termination byte 0, int 4 byte and crc
