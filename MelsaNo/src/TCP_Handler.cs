@@ -151,12 +151,10 @@ namespace MelsaNo
 						m_go = false;
 						continue;
 					}
-					catch(IOException iexp)
+					catch(IOException)
 					{
 						//we'll ignore the error and let the
 						//socket close in an orderly fashion
-						var dummy = iexp.InnerException;
-
 						m_connected = false;
 						stream.Close ();
 						csock.Client.Close ();

@@ -173,7 +173,6 @@ namespace MelsaNo
             byte[] result = null;
             byte[] buf;
             int i;
-            bool islittleendian = BitConverter.IsLittleEndian;
 
             try
             {
@@ -950,7 +949,6 @@ namespace MelsaNo
             byte[] rgt = null, tgr = null;
             int len = 0, len1, i;
             int pos = -1;
-            bool islittleendian = BitConverter.IsLittleEndian;
 
             try
             {
